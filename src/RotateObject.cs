@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class RotateObject : MonoBehaviour 
+{
+	public float m_fSpeed = 3;
+	public bool bstop;
+	public bool bLeft = true;
+
+	void Update () 
+	{
+		// bLeft chooses whether m_fSpeed is added or subtracted as the z angle each frame.
+		if (bLeft)
+		{
+			gameObject.transform.Rotate( 0, 0, Time.deltaTime + m_fSpeed );
+		}
+		else
+		{
+			gameObject.transform.Rotate( 0, 0, Time.deltaTime - m_fSpeed);
+		}
+	}
+}
