@@ -7,6 +7,22 @@ using System.Collections;
 [RequireComponent(typeof(AudioSource))]
 public class SoundManager : MonoBehaviour
 {
+	/// <summary>
+	/// Clip indices of the card activities' m_pAudio.
+	/// </summary>
+	public enum eCardFXSoundType
+	{
+		CLICK,
+		BACK,
+		SUCCESS,
+		AC1_TRAIN_CAR,
+		AC1_ROCKET_DOG,
+		AC1_HUMAN,
+		AC1_MISSILE,
+		AC1_CLOCK,
+		PICK,
+	}
+
 	private AudioSource m_pAudioSource;
 	public AudioClip[ ] m_pAudio;
 
@@ -86,4 +102,24 @@ public class SoundManager : MonoBehaviour
 	}
 
 
+}
+
+/// <summary>
+/// Clip indices of the 3D features activities' m_pAudio.
+/// </summary>
+public enum FXSOUND
+{
+	CARDLEAVE,
+	BUTTONCLICK1,
+	KICK,
+	TOUCHWRONG,
+	TOUCHCORRECT,
+	WRONG,
+	RIGHT,
+	STOP,
+	SLIDE,
+	EAT,
+	POP,
+	FOOTSTEP_1,
+	FOOTSTEP_2,
 }

@@ -3,7 +3,7 @@ using Com.ValvaNex.Kidmath.Main;
 using Com.ValvaNex.Kidmath.Messaging;
 using Com.ValvaNex.Kidmath.UI;
 using DG.Tweening;
-using MSUI;
+using Com.ValvaNex.MSUI;
 using Spine.Unity;
 using System;
 using System.Collections;

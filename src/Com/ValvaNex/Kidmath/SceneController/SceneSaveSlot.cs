@@ -2,7 +2,6 @@ using Com.ValvaNex.Kidmath.Data;
 using Com.ValvaNex.Kidmath.Main;
 using Com.ValvaNex.Kidmath.UI;
 using Com.ValvaNex.MSUI;
-using MSUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using Com.ValvaNex.Kidmath.Main;
 using Com.ValvaNex.MSUI;
-using Com.ValvaNex.Kidmath.Sound;
 using Com.ValvaNex.Kidmath.Data;
 using UnityEngine;
 using UnityEngine.UI;

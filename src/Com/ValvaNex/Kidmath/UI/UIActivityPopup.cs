@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Com.ValvaNex.Kidmath.Activity;
 using Com.ValvaNex.Kidmath.Data;
 using Com.ValvaNex.Kidmath.Main;
-using Com.ValvaNex.Kidmath.Sound;
 using Com.ValvaNex.MSUI;
 
 namespace Com.ValvaNex.Kidmath.UI

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Com.ValvaNex.Kidmath.Data;
-using Com.ValvaNex.Kidmath.Data.Category;
+using static Com.ValvaNex.Kidmath.Data.Category;
 using DG.Tweening;
 
 namespace Com.ValvaNex.Kidmath.UI {
