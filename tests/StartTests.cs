@@ -1,0 +1,23 @@
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void InitLoadsTheSplashWhichFadesInThenBeginsTheTransitionToTitle()
+        {
+            var host = Play.Start();
+
+            host.Run("wait 0.2");
+            Assert.Contains("Logo", host.Show());
+            Assert.Contains("Logo @(640,360) [logo] alpha 0", host.Show());
+
+            host.Run("wait 1.5");
+            Assert.Contains("Logo @(640,360) [logo]\n", host.Show() + "\n");
+
+            host.Run("wait 1.5");
+            Assert.Matches(@"Cover @\(640,360\) alpha 0\.\d+", host.Show("UISceneTransition(singleton)"));
+        }
+    }
+}
