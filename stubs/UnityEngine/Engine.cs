@@ -502,7 +502,8 @@ namespace UnityEngine
 
         internal static void RegisterAsset(string path, Object a) => assets[path] = a;
 
-        internal static T BuildAsset<T>(Func<T> build)
+        /// <summary>Creates objects as a prefab asset (never awoken, only cloned), for a scene's prefab references.</summary>
+        public static T BuildAsset<T>(Func<T> build)
         {
             buildingAsset++;
             building++;
