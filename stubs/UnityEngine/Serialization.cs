@@ -10,6 +10,8 @@ using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 
+#pragma warning disable SYSLIB0050 // [NonSerialized] is Unity's own marker here
+
 namespace UnityEngine
 {
     internal static class Serialization
@@ -27,7 +29,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (f.Name.Contains("k__BackingField") && t.Assembly != engine) continue;
                     bool declared = t.Assembly == engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
                     if (declared && IsSerializable(f.FieldType)) list.Add(f);
