@@ -209,8 +209,10 @@ namespace Example
             Vector2 p = ScreenPoint(go);
             sb.Append(FormattableString.Invariant($" @({p.x:0},{p.y:0})"));
             foreach (Component c in go.GetComponents<Component>()) Describe(sb, c);
-            sb.Append('\n');
-            foreach (Transform child in go.transform) Show(sb, child.gameObject, depth + 1);
+            // A zero scale draws nothing (a closed popup), so its children are left out.
+            bool hidden = go.transform.localScale.x == 0 || go.transform.localScale.y == 0;
+            sb.Append(hidden ? " scale 0\n" : "\n");
+            if (!hidden) foreach (Transform child in go.transform) Show(sb, child.gameObject, depth + 1);
         }
 
         static void Describe(StringBuilder sb, Component c)
