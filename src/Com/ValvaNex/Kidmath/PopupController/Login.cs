@@ -35,6 +35,10 @@ namespace Com.ValvaNex.Kidmath.PopupController
         {
             auth.onInited = OnAuthInited;
         }
+        void Start()
+        {
+            auth.Init();
+        }
         #endregion
 
         void OnAuthInited()

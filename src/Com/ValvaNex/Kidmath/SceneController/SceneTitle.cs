@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Com.ValvaNex.Kidmath.UI;
+using Com.ValvaNex.MSUI;
 
 namespace Com.ValvaNex.Kidmath.SceneController
 {
@@ -21,6 +22,9 @@ namespace Com.ValvaNex.Kidmath.SceneController
 
         private IEnumerator Start()
         {
+            MSUISystem.interactable = true;
+            UISceneTransition.instance.TransitionOut();
+
             // Caching has to be ready before any cache check or cached download.
             while (!Caching.ready)
             {
