@@ -98,7 +98,7 @@ namespace Example
         {
             switch (command)
             {
-                case "tap": Tap(a.Length > 0 ? a[0] : throw new HostError("tap PATH")); break;
+                case "tap": Tap(a.Length > 0 ? string.Join(" ", a) : throw new HostError("tap PATH")); break;
                 case "drag":
                     if (a.Length == 2) Drag(a[0], a[1]);
                     else if (a.Length == 3) Drag(a[0], Number(a[1]), Number(a[2]));

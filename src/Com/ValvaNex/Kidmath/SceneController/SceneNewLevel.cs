@@ -205,11 +205,11 @@ namespace Com.ValvaNex.Kidmath.SceneController
             {
                 if (monthEnabled)
                 {
-                    // Only the entry at index 0 can start play. Its ID is looked up with index 0,
-                    // but the activity actually played is selectedActivityIndex.
+                    // Only the basic button (index 0) can start play, and only when the chosen
+                    // week has an enabled activity.
                     if (index == 0)
                     {
-                        var activityID = Data.Category.instance.GetActivityID(selectedLevel, selectedMonth[selectedLevel], index, true);
+                        var activityID = Data.Category.instance.GetActivityID(selectedLevel, selectedMonth[selectedLevel], selectedActivityIndex, true);
                         if (string.IsNullOrEmpty(activityID))
                         {
                             Debug.Log("준비 중");

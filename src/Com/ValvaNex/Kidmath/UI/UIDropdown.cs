@@ -158,7 +158,7 @@ namespace Com.ValvaNex.Kidmath.UI {
 
 			if (items != null) {
 				foreach (var item in items) {
-					Destroy(item);
+					Destroy(item.gameObject);
 				}
 				System.Array.Clear(items, 0, items.Length);
 			}
