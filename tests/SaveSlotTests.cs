@@ -59,7 +59,7 @@ namespace Tests
             host.Run("tap Slot3");
             host.Run("wait 1");
             Assert.Equal(3, App.selectedPlayerIndex);
-            Assert.True(host.log.Any(l => l.Contains("Scene 'Level'")) || !host.Show().Contains("SceneSaveSlot"));
+            Assert.Equal("Level", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         [Fact]

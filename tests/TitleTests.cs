@@ -38,6 +38,18 @@ namespace Tests
         }
 
         [Fact]
+        public void BackFromTheSaveSlotsTheTitleTakesTapsAgain()
+        {
+            var host = Play.Start("SaveSlot");
+            host.Run("wait 1");
+            host.Run("tap BackButton");
+            host.Run("wait 2");
+            host.Run("tap LoginButton");
+            host.Run("wait 0.6");
+            Assert.DoesNotContain("scale 0", host.Show("LoginPopup"));
+        }
+
+        [Fact]
         public void TheOfflineAccountDropsTheSignInAndLoadsSaveSlot()
         {
             var host = Login("master", "000000");
@@ -45,8 +57,7 @@ namespace Tests
             host.Run("wait 0.1");
 
             Assert.DoesNotContain("Authentication", host.Show());
-            // Until the SaveSlot scene is built, the engine reports it cannot load it.
-            Assert.True(SceneManager.GetActiveScene().name == "SaveSlot" || host.log.Any(l => l.Contains("Scene 'SaveSlot'")));
+            Assert.Equal("SaveSlot", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
