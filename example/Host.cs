@@ -20,6 +20,7 @@ namespace Example
         public const string Help =
             "tap PATH                 touch the object at PATH and let go\n" +
             "drag PATH TO-PATH|dx dy  touch PATH, move to TO-PATH (or by dx dy pixels) and let go\n" +
+            "hold PATH SECONDS        touch the object at PATH, keep the finger there, then let go\n" +
             "type PATH TEXT           type TEXT into the input field at PATH\n" +
             "key escape               press the back key\n" +
             "wait SECONDS             let the game run\n" +
@@ -104,6 +105,7 @@ namespace Example
                     else if (a.Length == 3) Drag(a[0], Number(a[1]), Number(a[2]));
                     else throw new HostError("drag PATH TO-PATH | drag PATH dx dy");
                     break;
+                case "hold": Hold(a.Length == 2 ? a[0] : throw new HostError("hold PATH SECONDS"), Number(a[1])); break;
                 case "type":
                     if (a.Length < 1) throw new HostError("type PATH TEXT");
                     Type(a[0], line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries).Skip(2).FirstOrDefault() ?? "");
@@ -156,6 +158,15 @@ namespace Example
             Vector2 p = ScreenPoint(Find(path));
             Input.SimulateTouch(TouchPhase.Began, p);
             Engine.Frame();
+            Input.SimulateTouch(TouchPhase.Ended, p);
+            Engine.Frame();
+        }
+
+        public void Hold(string path, float seconds)
+        {
+            Vector2 p = ScreenPoint(Find(path));
+            Input.SimulateTouch(TouchPhase.Began, p);
+            Wait(seconds);
             Input.SimulateTouch(TouchPhase.Ended, p);
             Engine.Frame();
         }

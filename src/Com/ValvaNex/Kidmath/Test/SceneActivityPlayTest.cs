@@ -34,8 +34,6 @@ namespace Com.ValvaNex.Kidmath.Test
 
         private void Awake()
         {
-            // Reset before the check, so the sample branch below never runs.
-            isSample = false;
             if (isSample)
             {
                 Intent.SetValue("activityLevel", Category.Level.A);
