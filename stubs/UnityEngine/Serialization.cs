@@ -10,6 +10,8 @@ using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 
+#pragma warning disable SYSLIB0050 // [NonSerialized] is Unity's own marker here
+
 namespace UnityEngine
 {
     internal static class Serialization
