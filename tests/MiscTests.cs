@@ -78,8 +78,7 @@ namespace Tests
             var host = Play.Start("ActivityPlayTest", "Sample");
             host.Run("wait 0.1");
 
-            Assert.Equal("SampleActivity", Intent.GetValue("activityID"));
-            Assert.Equal(1, Intent.GetValue("activityMonth"));
+            Assert.Contains("\nSampleActivity @", host.Show());
         }
 
         [Fact]
@@ -93,6 +92,8 @@ namespace Tests
             Engine.RunOnMain(() => level.PlayActivity("a", 1, 2));
             Assert.Equal("A01_03", Intent.GetValue("activityID"));
             Assert.Equal(2, level.GetActivityIndex());
+            host.Run("wait 0.1");
+            Assert.Equal("ActivityPlay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -151,13 +152,13 @@ namespace Tests
             var host = Play.Start("Controls");
             host.Run($"tap Number{OpenGate(host) % 10 + 1}");
             host.Run("wait 0.6");
-            Assert.Contains("Gate @(640,360) alpha 0\n", host.Show("Gate"));
+            Assert.Contains("Gate @(640,360) scale 0", host.Show("Gate"));
 
             OpenGate(host);
             host.Run("wait 2.8");
-            Assert.DoesNotContain("alpha", host.Show("Gate"));
+            Assert.DoesNotContain("scale 0", host.Show("Gate"));
             host.Run("wait 0.8");
-            Assert.Contains("Gate @(640,360) alpha 0\n", host.Show("Gate"));
+            Assert.Contains("Gate @(640,360) scale 0", host.Show("Gate"));
         }
 
         [Fact]

@@ -122,10 +122,10 @@ namespace Example
             Build.Button("OpenGate", canvas, gate, "Show", -500, -300);
         }
 
-        /// <summary>A popup body that shows at once and hides by shrinking and fading out.</summary>
+        /// <summary>A popup body that shows at once and hides by shrinking.</summary>
         static MSPopup Popup(string name, Transform parent, float width, float height) =>
             Build.Image(name, parent, 0, 0, width, height).gameObject.Add<MSPopup>()
                 .Set("canShow", true).Set("canHide", true)
-                .Set("hideValueTypeFlag", MSComponent.ValueTypeFlag.SCALE | MSComponent.ValueTypeFlag.FADE);
+                .Set("hideValueTypeFlag", MSComponent.ValueTypeFlag.SCALE);
     }
 }
