@@ -73,11 +73,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ActivityPlayTestSampleOpensTheSampleActivity()
+        public void ActivityPlayTestOpensTheWeeksActivityOrTheSample()
         {
-            var host = Play.Start("ActivityPlayTest", "Sample");
+            var host = Play.Start("ActivityPlayTest", "A", "2", "3");
             host.Run("wait 0.1");
+            Assert.Equal("A02_03", Intent.GetValue("activityID"));
+            Assert.Equal(2, Intent.GetValue("activityMonth"));
+            Assert.Equal("ActivityPlay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
+            host = Play.Start("ActivityPlayTest", "Sample");
+            host.Run("wait 0.1");
             Assert.Contains("\nSampleActivity @", host.Show());
         }
 
