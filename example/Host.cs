@@ -230,7 +230,10 @@ namespace Example
                 case Toggle g: sb.Append(g.isOn ? " [on]" : " [off]"); break;
                 case Selectable s when !s.interactable: sb.Append(" [disabled]"); break;
                 case CanvasGroup g when g.alpha < 1: sb.Append(FormattableString.Invariant($" alpha {g.alpha:0.##}")); break;
-                case Spine.Unity.SkeletonAnimation a: Animation(sb, a.AnimationState); break;
+                case Spine.Unity.SkeletonAnimation a:
+                    Animation(sb, a.AnimationState);
+                    if (a.skeleton.Skin != null && a.skeleton.Skin.Name != a.initialSkinName) sb.Append($" skin {a.skeleton.Skin.Name}");
+                    break;
                 case Spine.Unity.SkeletonGraphic a: Animation(sb, a.AnimationState); break;
             }
         }
