@@ -57,7 +57,7 @@ namespace Tests
             Assert.DoesNotContain(host.log, l => l.StartsWith("[error]") || l.StartsWith("[exception]"));
             host.Run("tap CloseButton");
             host.Run("wait 1.5");
-            Assert.True(SceneManager.GetActiveScene().name == "Level" || host.log.Contains("[error] Scene 'Level' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded."));
+            Assert.Equal("Level", SceneManager.GetActiveScene().name);
         }
     }
 }
