@@ -40,5 +40,32 @@ namespace Tests
             host.Run("wait 4");
             Assert.Equal(new[] { "Human" }, Children(host, "Base"));
         }
+
+        [Fact]
+        public void A02_02_TappingTheCardOfTheShownShapeMarksSlot1AndAWrongCardBringsAnotherShape()
+        {
+            var host = Play.Start("ActivityPlay", "A02_02");
+            host.Run("wait 5.5");
+            string shape = Children(host, "Quiz").Single();
+            string[] cards = Children(host, "QuizBoardPos", 2);
+            Assert.Contains(shape, cards);
+
+            // A wrong card flashes (off, then on), and a second later the shape is shown in full.
+            int wrong = cards.ToList().FindIndex(c => c != shape) + 1;
+            Assert.Contains("[sound] wrong", host.Run("tap Pos" + wrong));
+            host.Run("wait 1");
+            Assert.Contains("<idle_on>", host.Show("Pos" + wrong));
+            host.Run("wait 7.5");
+            Assert.False(Solved(host));
+            string next = Children(host, "Quiz").Single();
+            Assert.NotEqual(shape, next);
+
+            // The right card dims the other two, then the point is won.
+            cards = Children(host, "QuizBoardPos", 2);
+            Assert.Contains("[sound] right", host.Run("tap Pos" + (cards.ToList().IndexOf(next) + 1)));
+            Assert.Equal(2, Regex.Matches(host.Show("QuizBoardPos"), "\n +Image ").Count);
+            host.Run("wait 3");
+            Assert.True(Solved(host));
+        }
     }
 }
