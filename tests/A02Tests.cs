@@ -67,5 +67,28 @@ namespace Tests
             host.Run("wait 3");
             Assert.True(Solved(host));
         }
+
+        [Fact]
+        public void A02_03_StackingTheStandingBlocksUpToTheFoodMarksSlot1AndRollingShapesComeBack()
+        {
+            var host = Play.Start("ActivityPlay", "A02_03");
+            host.Run("wait 1");
+            int stacked = Children(host, "DropObject").Length;
+
+            // Rolling shapes do not stack, and nothing stays outside the drop area.
+            string rolling = Children(host, "Control").First(n => n.StartsWith("Sphere") || n.StartsWith("CylinderSide"));
+            Assert.Contains("[sound] back", host.Run($"drag Control/{rolling} DropObject"));
+            host.Run("wait 0.6");
+            string standing = Children(host, "Control").First(n => n.StartsWith("Cube") || n.StartsWith("CylinderStand"));
+            Assert.Contains("[sound] back", host.Run($"drag Control/{standing} Mathmon"));
+            host.Run("wait 0.6");
+            Assert.Equal(stacked, Children(host, "DropObject").Length);
+
+            while (Children(host, "Control").FirstOrDefault(n => n.StartsWith("Cube") || n.StartsWith("CylinderStand")) is string block)
+                Assert.Contains("[sound] drop", host.Run($"drag Control/{block} DropObject"));
+            Assert.False(Solved(host));
+            host.Run("wait 4");
+            Assert.True(Solved(host));
+        }
     }
 }
