@@ -90,5 +90,46 @@ namespace Tests
             host.Run("wait 4");
             Assert.True(Solved(host));
         }
+
+        /// <summary>The tree's HP bar: its fill is HP over the round's HP.</summary>
+        static float HP(Host host) => host.Find("Tree/HP/Inside").GetComponent<UnityEngine.UI.Image>().fillAmount;
+
+        [Fact]
+        public void A02_04_EachRollingShapeTappedTakesOneHPFromTheTreeAndItsFallMarksSlot1()
+        {
+            var host = Play.Start("ActivityPlay", "A02_04");
+            host.Run("wait 1");
+            Assert.Equal(4, Children(host, "Control").Count(n => n == "Sphere_1"));
+
+            // A cube does not roll: MathMon is wrong, the tree keeps its HP and a new cube takes its place.
+            int cubes = Children(host, "Control").Count(n => n == "Cube_1");
+            host.Run("tap Control/Cube_1");
+            host.Run("wait 0.5");
+            Assert.Equal(cubes + 1, Children(host, "Control").Count(n => n == "Cube_1"));
+            Assert.Contains("Black @", host.Show());
+            Assert.Contains("[sound] wrong", host.Run("wait 3.5"));
+            Assert.Equal(1f, HP(host));
+
+            string log = "";
+            for (int hp = 3; hp >= 0; hp--)
+            {
+                host.Run("tap Control/Sphere_1");
+                host.Run("wait 2.5");
+                Assert.Equal(hp / 4f, HP(host));
+                log = host.Run("wait 3");
+            }
+            Assert.Contains("[sound] eat", log);
+            host.Run("wait 1");
+            Assert.True(Solved(host));
+
+            // The second round adds a lying cylinder, which rolls too; a standing one does not.
+            host.Run("wait 4");
+            host.Run("tap Control/CylinderStand_1");
+            host.Run("wait 3.5");
+            Assert.Equal(1f, HP(host));
+            host.Run("tap Control/CylinderSide_1");
+            host.Run("wait 5");
+            Assert.Equal(0.8f, HP(host));
+        }
     }
 }
