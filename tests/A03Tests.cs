@@ -1,0 +1,76 @@
+using System;
+using System.Text.RegularExpressions;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Activities A03_01 to A03_04, each played from the ActivityPlay scene.</summary>
+    public class A03Tests
+    {
+        static void WaitFor(Host host, Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++) host.Run("wait 0.1");
+            Assert.True(done());
+        }
+
+        /// <summary>What shows under path, or nothing while it is not shown.</summary>
+        static string Show(Host host, string path)
+        {
+            try { return host.Show(path); }
+            catch (Exception) { return ""; }
+        }
+
+        static bool Marked(Host host) => Regex.IsMatch(host.Show("CorrectQuizGroup"), @"Toggle \(1\) \S+ \[on\]");
+
+        static Vector2 At(string shown, string name)
+        {
+            Match m = Regex.Match(shown, name + @" @\((-?\d+),(-?\d+)\)");
+            return new Vector2(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value));
+        }
+
+        /// <summary>Drags the first unsorted object_N under parent (its child line matches unsorted) into Drop/col_N, or col_(N+shift).</summary>
+        static void Sort(Host host, string parent, string unsorted, int shift = 0, int columns = 3)
+        {
+            Match m = Regex.Match(host.Show(parent), $@"(object_(\d) @\S+)\n\s+{unsorted}");
+            host.Drag(At(m.Value, @"object_\d"), At(host.Show("Drop"), "col_" + (int.Parse(m.Groups[2].Value) + shift) % columns));
+            host.Run("wait 0.6");
+        }
+
+        [Fact]
+        public void A03_01_TappingTheLaneOfTheAskedShapeSevenTimesThenSortingByColourMarksSlot1()
+        {
+            var host = Play.Start("ActivityPlay", "A03_01");
+            string[] colors = { "blue", "red", "yellow" };
+            int Target()
+            {
+                string shape = Regex.Match(host.Show("TalkBubble"), @"\[(\w+)_gray\]").Groups[1].Value;
+                return Array.IndexOf(colors, Regex.Match(host.Show("Road"), $@"Item \S+ \[{shape}_(\w+)\]").Groups[1].Value);
+            }
+            bool Asking() => Show(host, "RoadOutLine").Contains("Road_");
+
+            WaitFor(host, Asking);
+            int target = Target();
+            host.Run($"tap RoadOutLine/Road_{2 - target}");
+            host.Run("wait 1");
+            Assert.Contains("[sound] wrong", host.log);
+            Assert.Contains("<wrong_1phase>", host.Show("Phase_1/MathMon"));
+            for (int i = 0; i < 7; i++)
+            {
+                WaitFor(host, Asking);
+                host.Run($"tap RoadOutLine/Road_{Target()}");
+                host.Run("wait 0.5");
+            }
+            WaitFor(host, () => Regex.Matches(Show(host, "Controal"), "object_").Count == 7);
+            host.Run("wait 1");
+            Assert.False(Marked(host));
+
+            Sort(host, "Controal", "OutLine", 1);
+            Assert.Contains("<wrong_2phase2>", host.Show("Phase_2/MathMon"));
+            for (int i = 0; i < 7; i++) Sort(host, "Controal", "OutLine");
+            host.Run("wait 2");
+            Assert.True(Marked(host));
+        }
+    }
+}
