@@ -72,5 +72,36 @@ namespace Tests
             host.Run("wait 2");
             Assert.True(Marked(host));
         }
+    
+        [Fact]
+        public void A03_02_TappingTheSevenShapesAmongTheFiresThenSortingThemMarksSlot1()
+        {
+            var host = Play.Start("ActivityPlay", "A03_02");
+            string Shape() => Regex.Match(Show(host, "Phase_1/Control"), @"(donut|jelly|star) @").Groups[1].Value;
+
+            WaitFor(host, () => Show(host, "Phase_1/Control").Contains("fire"));
+            host.Run("wait 1");
+            host.Run("tap Phase_1/Control/fire");
+            host.Run("wait 1.1");
+            Assert.Contains("[sound] miss", host.log);
+            Assert.Contains("<miss>", host.Show("Phase_1/MathMon"));
+            Assert.Contains("<wrong>", host.Show("Phase_1/Control/fire"));
+            host.Run("wait 0.8");
+            for (int i = 0; i < 7; i++)
+            {
+                WaitFor(host, () => Shape() != "");
+                host.Run($"tap Phase_1/Control/{Shape()}");
+                host.Run("wait 3.5");
+            }
+            WaitFor(host, () => Regex.Matches(Show(host, "Phase_2/Control"), "object_").Count == 7);
+            host.Run("wait 1");
+            Assert.False(Marked(host));
+
+            Sort(host, "Phase_2/Control", "OutLine", 1);
+            Assert.Contains("<miss>", host.Show("Phase_2/MathMon"));
+            for (int i = 0; i < 7; i++) Sort(host, "Phase_2/Control", "OutLine");
+            host.Run("wait 2");
+            Assert.True(Marked(host));
+        }
     }
 }

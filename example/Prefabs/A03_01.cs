@@ -50,27 +50,39 @@ namespace Example
             var load = Build.UI("LoadObject", phase2, 0, 0, 100, 100);
             Build.Image("OutLine", load.transform);
             Build.Image("Base", load.transform);
+            Drop(phase2, 3);
+            Build.UI("Controal", phase2);
+            var spawn = Build.UI("SpawnPos", phase2, 0, -230).transform;
+            for (int i = 0; i < 7; i++) Build.Object("Pos_" + i, spawn, -450 + i * 150);
+
+            return Finish(root, canvas, "run", "bubble", "click", "jump", "wrong", "get", "fall", "pick", "unused", "correct", "clear");
+        }
+
+        static Sprite[] Shapes(string shape, int count) => colors.Take(count).Select(c => Build.Sprite(shape + "_" + c)).ToArray();
+
+        /// <summary>Drop/col_N: a sorting column (alpha 0 until a drag lights it) with three slots.</summary>
+        internal static void Drop(Transform phase2, int columns)
+        {
             var drop = Build.UI("Drop", phase2).transform;
-            for (int c = 0; c < 3; c++)
+            for (int c = 0; c < columns; c++)
             {
                 var col = Build.Image("col_" + c, drop, -50 + c * 250, 80, 220, 360);
                 col.color = Utillity.offColor;
                 for (int s = 0; s < 3; s++) Build.Object("Slot_" + s, col.transform, 0, 100 - s * 100);
             }
-            Build.UI("Controal", phase2);
-            var spawn = Build.UI("SpawnPos", phase2, 0, -230).transform;
-            for (int i = 0; i < 7; i++) Build.Object("Pos_" + i, spawn, -450 + i * 150);
+        }
 
+        /// <summary>The phase change's black "Fade" (hidden) and the SoundManager with its clips.</summary>
+        internal static GameObject Finish(GameObject root, Transform canvas, params string[] clips)
+        {
             var fade = Build.Image("Fade", canvas, 0, 0, Screen.width, Screen.height);
             fade.color = Color.black;
             fade.gameObject.SetActive(false);
             var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
             sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("run", "bubble", "click", "jump", "wrong", "get", "fall", "pick", "unused", "correct", "clear");
+            sound.m_pAudio = Build.Clips(clips);
             return root;
         }
-
-        static Sprite[] Shapes(string shape, int count) => colors.Take(count).Select(c => Build.Sprite(shape + "_" + c)).ToArray();
 
         internal static SkeletonGraphic Skeleton(string name, Transform parent, float x, float y) =>
             Build.UI(name, parent, x, y, 200, 200).Add<SkeletonGraphic>();
