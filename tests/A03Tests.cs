@@ -103,5 +103,41 @@ namespace Tests
             host.Run("wait 2");
             Assert.True(Marked(host));
         }
+    
+        [Fact]
+        public void A03_03_TappingTheBirdsColumnFiveTimesThenSortingBigAndSmallMarksSlot1AndRound2Starts()
+        {
+            var host = Play.Start("ActivityPlay", "A03_03");
+            const string unsorted = @"\S+ \S+ <idle2_2phase_button>";
+            string Bird() => Regex.Match(host.Show("Phase_1/Btn"), @"Btn_(\d)[^\n]*\n\s+Bird").Groups[1].Value;
+            bool Asking() => Show(host, "Phase_1").Contains("Btn @(640,360)");
+
+            WaitFor(host, Asking);
+            host.Run($"tap Btn_{(int.Parse(Bird()) + 1) % 3}");
+            host.Run("wait 0.5");
+            Assert.Contains("[sound] wrong", host.log);
+            Assert.Contains("<wrong>", host.Show("Balloon/Mathmon"));
+            host.Run("wait 1");
+            for (int i = 0; i < 5; i++)
+            {
+                WaitFor(host, Asking);
+                host.Run($"tap Btn_{Bird()}");
+                host.Run("wait 1.5");
+            }
+            WaitFor(host, () => Regex.Matches(Show(host, "Phase_2/Control"), unsorted).Count == 5);
+            host.Run("wait 1.5");
+            Assert.False(Marked(host));
+
+            Sort(host, "Phase_2/Control", unsorted, 1, 2);
+            Assert.Contains("<wrong>", host.Show("Phase_2/MathMon"));
+            for (int i = 0; i < 5; i++) Sort(host, "Phase_2/Control", unsorted, 0, 2);
+            host.Run("wait 2");
+            Assert.True(Marked(host));
+
+            // The second round finds each hidden bird's own SkeletonGraphic and asks again.
+            WaitFor(host, Asking);
+            Assert.Contains("<idle_button>", host.Show("Phase_1/Btn"));
+            Assert.DoesNotContain(host.log, l => l.StartsWith("[exception]"));
+        }
     }
 }
