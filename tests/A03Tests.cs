@@ -72,7 +72,7 @@ namespace Tests
             host.Run("wait 2");
             Assert.True(Marked(host));
         }
-    
+
         [Fact]
         public void A03_02_TappingTheSevenShapesAmongTheFiresThenSortingThemMarksSlot1()
         {
@@ -103,7 +103,7 @@ namespace Tests
             host.Run("wait 2");
             Assert.True(Marked(host));
         }
-    
+
         [Fact]
         public void A03_03_TappingTheBirdsColumnFiveTimesThenSortingBigAndSmallMarksSlot1AndRound2Starts()
         {
@@ -138,6 +138,29 @@ namespace Tests
             WaitFor(host, Asking);
             Assert.Contains("<idle_button>", host.Show("Phase_1/Btn"));
             Assert.DoesNotContain(host.log, l => l.StartsWith("[exception]"));
+        }
+
+        [Fact]
+        public void A03_04_PullingEachLeverTowardTheNumberOfItsStarsOpensTheDoorAndMarksSlot1()
+        {
+            var host = Play.Start("ActivityPlay", "A03_04");
+            host.Run("wait 8");
+            string left = Regex.Match(host.Show("Text_Left"), "\"(\\d)\"").Groups[1].Value;
+            int Side(int lever) => Regex.Match(host.Show($"Lever/Lever_{lever}"), @"Star_(\d)").Groups[1].Value == left ? -300 : 300;
+
+            host.Run($"drag Lever/Lever_0 {-Side(0)} 0");
+            Assert.Contains("[sound] wrong", host.log);
+            host.Run("wait 1.2");
+            Assert.Contains("Lever_0 @(640,520) [lever_outline]", host.Show("Door"));
+            for (int i = 0; i < 5; i++)
+            {
+                host.Run($"drag Lever/Lever_{i} {Side(i)} 0");
+                host.Run("wait 0.3");
+            }
+            Assert.Equal(5, Regex.Matches(host.Show("Door"), @"Lever_\d @\((495|785),\d+\) \[lever\]").Count);
+            Assert.False(Marked(host));
+            host.Run("wait 7");
+            Assert.True(Marked(host));
         }
     }
 }
