@@ -356,8 +356,8 @@ namespace UnityEngine
         /// <summary>The host seeds the generator so that a run can be repeated.</summary>
         public static void InitState(int seed) { random = new System.Random(seed); }
 
-        /// <summary>Minimum inclusive, maximum exclusive, as Unity's integer Range.</summary>
-        public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
+        /// <summary>Minimum inclusive, maximum exclusive, as Unity's integer Range (which swaps them when min is greater).</summary>
+        public static int Range(int min, int max) => max == min ? min : max < min ? random.Next(max, min) : random.Next(min, max);
 
         /// <summary>Both ends inclusive, as Unity's float Range.</summary>
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
