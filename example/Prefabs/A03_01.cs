@@ -26,7 +26,7 @@ namespace Example
             Transform canvas = Build.Canvas("Activity Canvas").transform;
             canvas.SetParent(root.transform, false);
 
-            // Phase 1: the road pieces hold a lane each (its Item on the character's column at road x -950).
+            // Phase 1: each road piece holds the three lanes, whose Items reach the character's column at road x -950.
             var phase1 = Build.UI("Phase_1", canvas, 0, 0, Screen.width, Screen.height).transform;
             var road = Build.UI("Road", phase1).transform;
             for (int r = 0; r < 2; r++)
