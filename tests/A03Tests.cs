@@ -48,7 +48,7 @@ namespace Tests
                 string shape = Regex.Match(host.Show("TalkBubble"), @"\[(\w+)_gray\]").Groups[1].Value;
                 return Array.IndexOf(colors, Regex.Match(host.Show("Road"), $@"Item \S+ \[{shape}_(\w+)\]").Groups[1].Value);
             }
-            bool Asking() => Show(host, "RoadOutLine").Contains("Road_");
+            bool Asking() => Show(host, "RoadOutLine").Contains("Road_") && Show(host, "TalkBubble").Contains("_gray]");
 
             WaitFor(host, Asking);
             int target = Target();
