@@ -15,11 +15,8 @@ namespace Example
         [Prefab("Activities/A01_01")]
         static GameObject A01_01()
         {
-            var root = Build.Object("A01_01");
-            var activity = root.Add<Ten>();
-            activity.quizCount = 10;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
+            var activity = Build.Activity<Ten>("A01_01", 10, out Transform canvas);
+            var root = activity.gameObject;
 
             // Whales, lock-on marker and launcher share one space in pixels, as the whale layout is.
             var sea = Build.Object("Sea", root.transform, 0, -0.3f);
@@ -58,7 +55,7 @@ namespace Example
                 hitEffects[i] = Skeleton("HitEffect" + (i + 1), root.transform).GetComponent<SkeletonAnimation>();
                 hitEffects[i].AnimationName = "attack_effect";
             }
-            Image bulletImage = Build.Image("Bullet", canvas.transform, 0, -330, 20, 40, "bullet");
+            Image bulletImage = Build.Image("Bullet", canvas, 0, -330, 20, 40, "bullet");
             bulletImage.raycastTarget = false;
             bulletImage.color = new Color(1, 1, 1, 0);
             var bullet = bulletImage.gameObject.Add<Bullet>()
@@ -87,7 +84,7 @@ namespace Example
             var hunting = Build.Object("Hunting", root.transform).Add<Hunting>().Set("_weapon", weaponComponent);
 
             // The tally: ten slots down the right edge, a pool of falling count images, glows.
-            var ui = Build.UI("UIEffect", canvas.transform, 0, 0, Screen.width, Screen.height);
+            var ui = Build.UI("UIEffect", canvas, 0, 0, Screen.width, Screen.height);
             var targets = new Image[10];
             var countImages = new Image[10];
             for (int i = 0; i < 10; i++)
@@ -121,7 +118,7 @@ namespace Example
                 .Set("_silhouettes", silhouettes)
                 .Set("_whales", whales)
                 .Set("_UIEffect", effect)
-                .Set("_numberImg", Build.Image("NumberImage", canvas.transform, 500, -300, 100, 100))
+                .Set("_numberImg", Build.Image("NumberImage", canvas, 500, -300, 100, 100))
                 .Set("_numberSprites", sprites)
                 .Set("m_objNumber", Number("BigNumber", canvas));
             return root;
@@ -135,9 +132,9 @@ namespace Example
         }
 
         /// <summary>A number drawn as a skeleton with a "Text" child, hidden until shown.</summary>
-        static GameObject Number(string name, Canvas canvas)
+        static GameObject Number(string name, Transform canvas)
         {
-            var go = Skeleton(name, canvas.transform);
+            var go = Skeleton(name, canvas);
             Build.Text("Text", go.transform, "", 0, 0, 100, 100);
             go.SetActive(false);
             return go;

@@ -16,17 +16,14 @@ namespace Example
         [Prefab("Activities/A01_02")]
         static GameObject A01_02()
         {
-            var root = Build.Object("A01_02");
-            var activity = root.Add<Counting>();
-            activity.quizCount = 10;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
+            var activity = Build.Activity<Counting>("A01_02", 10, out Transform canvas);
+            var root = activity.gameObject;
 
-            activity.m_objIntro = Build.UI("Intro", canvas.transform, 0, 0, Screen.width, Screen.height);
+            activity.m_objIntro = Build.UI("Intro", canvas, 0, 0, Screen.width, Screen.height);
             Skeleton("Shark", activity.m_objIntro.transform, 0, 0);
             Fish(activity.m_objIntro.transform, 0);
 
-            var play = Build.UI("Activity", canvas.transform, 0, 0, Screen.width, Screen.height);
+            var play = Build.UI("Activity", canvas, 0, 0, Screen.width, Screen.height);
             activity.m_objactivity = play;
             activity.wall = Skeleton("Wall", play.transform, 0, 230);
             activity.shark = Skeleton("Shark", play.transform, -1300, 0);

@@ -11,13 +11,10 @@ namespace Example
         [Prefab("Activities/A01_03")]
         static GameObject A01_03()
         {
-            var root = Build.Object("A01_03");
-            var activity = root.Add<A01_03_numbers.A01_03_numbers>();
-            activity.quizCount = 10;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
-            var game = Build.UI("Activity", canvas.transform, 0, 0, Screen.width, Screen.height);
-            var ui = Build.UI("UI", canvas.transform, 0, 0, Screen.width, Screen.height);
+            var activity = Build.Activity<A01_03_numbers.A01_03_numbers>("A01_03", 10, out Transform canvas);
+            var root = activity.gameObject;
+            var game = Build.UI("Activity", canvas, 0, 0, Screen.width, Screen.height);
+            var ui = Build.UI("UI", canvas, 0, 0, Screen.width, Screen.height);
 
             // The rod: its line hangs from BarRoot (pivot at the top), the line's end is its first child.
             var character = Spine("Char", game.transform, -450, 150, 200, 250);
@@ -60,9 +57,7 @@ namespace Example
             var check = Spine("CheckBtn", collect.transform, 530, 0, 120, 100);
             check.gameObject.Add<Button>().targetGraphic = check;
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("right", "wrong", "reel", "touch_fish", "question");
+            var sound = Build.SoundManager(root, "right", "wrong", "reel", "touch_fish", "question");
             activity.m_objActivity = game;
             activity.m_objUI = ui;
             activity.m_pSoundManager = sound;

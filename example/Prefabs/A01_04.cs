@@ -11,10 +11,7 @@ namespace Example
         [Prefab("Activities/A01_04")]
         static GameObject A01_04()
         {
-            var root = Build.Object("A01_04");
-            root.Add<A01_04_moreorless.A01_04_moreorless>().quizCount = 8;
-            Transform canvas = Build.Canvas("Activity Canvas").transform;
-            canvas.SetParent(root.transform, false);
+            var root = Build.Activity<A01_04_moreorless.A01_04_moreorless>("A01_04", 8, out Transform canvas).gameObject;
 
             Spine("ballmachine", canvas, -480, -100, 220, 260);
             Build.Image("ballmachine_Event", canvas, -480, -100, 220, 260).gameObject.Add<EventTrigger>();
@@ -37,9 +34,7 @@ namespace Example
             var answer = Spine("btn_answer", canvas, 540, -280, 160, 100);
             answer.gameObject.Add<Button>().targetGraphic = answer;
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("machine", "throw", "wrong", "correct", "ball_fly", "ball_remove", "ball_pop", "bubble");
+            var sound = Build.SoundManager(root, "machine", "throw", "wrong", "correct", "ball_fly", "ball_remove", "ball_pop", "bubble");
             return root;
         }
 

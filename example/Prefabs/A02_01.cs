@@ -23,12 +23,8 @@ namespace Example
         [Prefab("Activities/A02_01")]
         static GameObject A02_01()
         {
-            var root = Build.Object("A02_01");
-            var activity = root.Add<A02_01_3Dshape.A02_01_3Dshape>();
-            activity.quizCount = 7;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
-            Transform game = canvas.transform;
+            var activity = Build.Activity<A02_01_3Dshape.A02_01_3Dshape>("A02_01", 7, out Transform game);
+            var root = activity.gameObject;
 
             var containers = new Transform[6];
             string[] names = { "Base", "Silhouette", "Ani", "AniPos", "SilhouettePos", "BasePos" };
@@ -55,9 +51,7 @@ namespace Example
             }
             containers[5].gameObject.SetActive(false);
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("click", "back", "success", "train_car", "rocket_dog", "human", "missile", "clock", "pick");
+            var sound = Build.SoundManager(root, "click", "back", "success", "train_car", "rocket_dog", "human", "missile", "clock", "pick");
             return root;
         }
 

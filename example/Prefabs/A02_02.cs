@@ -13,12 +13,8 @@ namespace Example
         [Prefab("Activities/A02_02")]
         static GameObject A02_02()
         {
-            var root = Build.Object("A02_02");
-            var activity = root.Add<A02_02_3Dparts.A02_02_3Dparts>();
-            activity.quizCount = 5;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
-            Transform game = canvas.transform;
+            var activity = Build.Activity<A02_02_3Dparts.A02_02_3Dparts>("A02_02", 5, out Transform game);
+            var root = activity.gameObject;
 
             A02_01Prefab.Spine("MathMon", game, -1282, -345, 200, 200);
             Build.Image("Black", game, 0, 0, Screen.width, Screen.height, "black");
@@ -44,9 +40,7 @@ namespace Example
             slide.autoKill = false;
             for (int i = 0; i < 3; i++) Build.Button("Pos" + (i + 1), deal.transform, null, null, -350 + i * 350, 0, 240, 240);
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("start", "open", "right", "wrong", "answer");
+            var sound = Build.SoundManager(root, "start", "open", "right", "wrong", "answer");
             return root;
         }
     }

@@ -10,12 +10,8 @@ namespace Example
         [Prefab("Activities/A02_03")]
         static GameObject A02_03()
         {
-            var root = Build.Object("A02_03");
-            var activity = root.Add<A02_03_3Dfeatures1.A02_03_3Dfeatures1>();
-            activity.quizCount = 5;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
-            Transform game = canvas.transform;
+            var activity = Build.Activity<A02_03_3Dfeatures1.A02_03_3Dfeatures1>("A02_03", 5, out Transform game);
+            var root = activity.gameObject;
 
             Grid(game);
             var dragCol = Build.Image("DragCol", game, -250, 0, 300, 600, "dragcol");
@@ -37,9 +33,7 @@ namespace Example
             foreach (string name in new[] { "Cube_2", "Cube_1", "CylinderStand_2", "CylinderStand_1", "CylinderSide_1", "Sphere_1" })
                 Shape(name, list.transform);
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("footstep_1", "footstep_2", "stop", "jump", "unused", "drop", "pick", "back", "eat");
+            var sound = Build.SoundManager(root, "footstep_1", "footstep_2", "stop", "jump", "unused", "drop", "pick", "back", "eat");
             return root;
         }
 

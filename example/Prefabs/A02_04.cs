@@ -11,12 +11,8 @@ namespace Example
         [Prefab("Activities/A02_04")]
         static GameObject A02_04()
         {
-            var root = Build.Object("A02_04");
-            var activity = root.Add<A02_04_3Dfeatures2.A02_04_3Dfeatures2>();
-            activity.quizCount = 5;
-            Canvas canvas = Build.Canvas("Activity Canvas");
-            canvas.transform.SetParent(root.transform, false);
-            Transform game = canvas.transform;
+            var activity = Build.Activity<A02_04_3Dfeatures2.A02_04_3Dfeatures2>("A02_04", 5, out Transform game);
+            var root = activity.gameObject;
 
             // The tree: its stages from whole to felled (one shown by HP), shaken at each hit, and its HP bar.
             var tree = Build.UI("Tree", game, -520, 60, 240, 400);
@@ -50,9 +46,7 @@ namespace Example
             black.color = new Color(0, 0, 0, 0.5f);
             black.gameObject.SetActive(false);
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("cardleave", "buttonclick1", "kick", "touchwrong", "touchcorrect", "wrong", "right",
+            var sound = Build.SoundManager(root, "cardleave", "buttonclick1", "kick", "touchwrong", "touchcorrect", "wrong", "right",
                 "stop", "slide", "eat", "pop", "footstep_1", "footstep_2");
             return root;
         }

@@ -14,17 +14,14 @@ namespace Example
         [Prefab("Activities/A03_01")]
         static GameObject A03_01()
         {
-            var root = Build.Object("A03_01");
-            var activity = root.Add<A03_01_color.A03_01_color>();
-            activity.quizCount = 3;
+            var activity = Build.Activity<A03_01_color.A03_01_color>("A03_01", 3, out Transform canvas);
+            var root = activity.gameObject;
             activity.m_pSpCube = Shapes("cube", 4);
             activity.m_pSpCylinder = Shapes("cylinder", 4);
             activity.m_pSpSphere = Shapes("sphere", 4);
             activity.m_pSpCube_OutLine = Shapes("cube_outline", 3);
             activity.m_pSpCylinder_OutLine = Shapes("cylinder_outline", 3);
             activity.m_pSpSphere_OutLine = Shapes("sphere_outline", 3);
-            Transform canvas = Build.Canvas("Activity Canvas").transform;
-            canvas.SetParent(root.transform, false);
 
             // Phase 1: each road piece holds the three lanes, whose Items reach the character's column at road x -950.
             var phase1 = Build.UI("Phase_1", canvas, 0, 0, Screen.width, Screen.height).transform;
@@ -78,9 +75,7 @@ namespace Example
             var fade = Build.Image("Fade", canvas, 0, 0, Screen.width, Screen.height);
             fade.color = Color.black;
             fade.gameObject.SetActive(false);
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips(clips);
+            Build.SoundManager(root, clips);
             return root;
         }
 

@@ -12,10 +12,7 @@ namespace Example
         [Prefab("Activities/A03_02")]
         static GameObject A03_02()
         {
-            var root = Build.Object("A03_02");
-            root.Add<A03_02_shape.A03_02_shape>().quizCount = 3;
-            Transform canvas = Build.Canvas("Activity Canvas").transform;
-            canvas.SetParent(root.transform, false);
+            var root = Build.Activity<A03_02_shape.A03_02_shape>("A03_02", 3, out Transform canvas).gameObject;
 
             // Phase 1: three spawn slots of three spots each; the templates follow the shape enum, fire last.
             var phase1 = Build.UI("Phase_1", canvas, 0, 0, Screen.width, Screen.height).transform;

@@ -10,10 +10,7 @@ namespace Example
         [Prefab("Activities/A03_03")]
         static GameObject A03_03()
         {
-            var root = Build.Object("A03_03");
-            root.Add<A03_03_size.A03_03_size>().quizCount = 3;
-            Transform canvas = Build.Canvas("Activity Canvas").transform;
-            canvas.SetParent(root.transform, false);
+            var root = Build.Activity<A03_03_size.A03_03_size>("A03_03", 3, out Transform canvas).gameObject;
 
             // Phase 1: two scrolling backgrounds, the balloon, and the rising row of three columns.
             var phase1 = Build.UI("Phase_1", canvas, 0, 0, Screen.width, Screen.height).transform;

@@ -10,13 +10,10 @@ namespace Example
         [Prefab("Activities/A03_04")]
         static GameObject A03_04()
         {
-            var root = Build.Object("A03_04");
-            var activity = root.Add<A03_04_table.A03_04_table>();
-            activity.quizCount = 3;
+            var activity = Build.Activity<A03_04_table.A03_04_table>("A03_04", 3, out Transform canvas);
+            var root = activity.gameObject;
             activity.m_pSpriteOutLine = Build.Sprite("lever_outline", 120, 70);
             activity.m_pSpriteNomal = Build.Sprite("lever", 120, 70);
-            Transform canvas = Build.Canvas("Activity Canvas").transform;
-            canvas.SetParent(root.transform, false);
 
             A03_01Prefab.Skeleton("Mathmon", canvas, -392, -362);
             var food = Build.UI("Food", canvas, -272, -270);
@@ -50,9 +47,7 @@ namespace Example
             var row = Build.UI("Row", Build.UI("FxFood", canvas, 0, -200).transform).transform;
             for (int i = 0; i < 3; i++) Build.UI("Fx_" + i, row);
 
-            var sound = Build.Object("SoundManager", root.transform).Add<SoundManager>();
-            sound.GetComponent<AudioSource>().playOnAwake = false;
-            sound.m_pAudio = Build.Clips("throw", "door", "levers", "wrong", "correct", "open", "clear", "foot_1", "foot_2");
+            var sound = Build.SoundManager(root, "throw", "door", "levers", "wrong", "correct", "open", "clear", "foot_1", "foot_2");
             return root;
         }
 

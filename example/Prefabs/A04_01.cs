@@ -14,14 +14,9 @@ namespace Example
         [Prefab("Activities/A04_01")]
         static GameObject A04_01()
         {
-            var root = Build.Object("A04_01");
-            var zero = root.Add<Zero>();
-            zero.quizCount = 5;
-            Transform game = Build.Canvas("Activity Canvas").transform;
-            game.SetParent(root.transform, false);
-            var sound = Build.Object("SoundManager", root.transform);
-            sound.Add<AudioSource>().playOnAwake = false;
-            sound.Add<SoundManager>();
+            var zero = Build.Activity<Zero>("A04_01", 5, out Transform game);
+            var root = zero.gameObject;
+            Build.SoundManager(root);
             var btnCookies = new List<Sprite>();
             var cookies = new List<Sprite>();
             for (int i = 1; i <= 3; i++)

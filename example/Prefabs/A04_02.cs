@@ -8,12 +8,8 @@ namespace Example
         [Prefab("Activities/A04_02")]
         static GameObject A04_02()
         {
-            var root = Build.Object("A04_02");
-            root.Add<A04_02_manyfew.A04_02_manyfew>();
-            Build.Canvas("Activity Canvas").transform.SetParent(root.transform, false);
-            var sound = Build.Object("SoundManager", root.transform);
-            sound.Add<AudioSource>().playOnAwake = false;
-            sound.Add<SoundManager>();
+            var root = Build.Activity<A04_02_manyfew.A04_02_manyfew>("A04_02", 0, out _).gameObject;
+            Build.SoundManager(root);
             return root;
         }
     }
