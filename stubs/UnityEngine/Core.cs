@@ -23,50 +23,26 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
 
     #endregion
 
     public static class Time
     {
         public static float deltaTime => Engine.frameTime * timeScale;
-        public static float unscaledDeltaTime => Engine.frameTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.time;
-        public static float realtimeSinceStartup => (float)Engine.time;
-        public static float timeSinceLevelLoad => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, WebGLPlayer = 17 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum SystemLanguage { Korean = 23, English = 10, Unknown = 42 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -74,16 +50,8 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         /// <summary>The player settings' bundle version: the host sets it.</summary>
         public static string version { get; set; } = "1.0.0";
-        public static string identifier => "com.valvanex.kidmath";
-        public static string productName => "Kidmath";
-        public static string persistentDataPath => Engine.dataPath;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage => SystemLanguage.Korean;
         /// <summary>The host's `offline` and `online` switch it.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -94,22 +62,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.output(ToText(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogWarning(object message) => Engine.output("[warning] " + ToText(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Engine.output("[error] " + ToText(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(CultureInfo.InvariantCulture, format, args));
 
         public static void LogException(Exception e)
         {
             string where = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim() ?? "";
             Engine.output($"[exception] {e.GetType().Name}: {e.Message} {where}");
         }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
         static string ToText(object message) => message == null ? "Null" : Convert.ToString(message, CultureInfo.InvariantCulture);
     }
@@ -157,17 +118,11 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class SystemInfo
@@ -184,7 +139,6 @@ namespace UnityEngine
         }
 
         public static string deviceModel => "Android Phone";
-        public static string deviceName => "Android Phone";
         public static string operatingSystem => "Android OS 9 / API-28 (PPR1.180610.011)";
     }
 
@@ -192,19 +146,6 @@ namespace UnityEngine
     {
         public static int width => 1280;
         public static int height => 720;
-        public static float dpi => 320;
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     /// <summary>
@@ -240,10 +181,6 @@ namespace UnityEngine
                 if (key.StartsWith(path + "/") && Load(key, typeof(T)) is T t) found.Add(t);
             return found.ToArray();
         }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path), isDone = true };
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path), isDone = true };
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 
         static Object LoadFile(string path, Type type)
         {
@@ -283,7 +220,6 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public class Texture : Object
@@ -304,7 +240,6 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
@@ -319,11 +254,8 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) =>
-            p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     /// <summary>Placeholder sound: a name and a length.</summary>
@@ -335,20 +267,10 @@ namespace UnityEngine
             new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
     public class Material : Object
     {
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTextureOffset = source.mainTextureOffset; }
-        public Shader shader;
-        public Color color = Color.white;
+        public Material(Material source) { mainTextureOffset = source.mainTextureOffset; }
         public Vector2 mainTextureOffset;
-        public Vector2 mainTextureScale = Vector2.one;
-        public Texture mainTexture;
     }
 }
