@@ -465,7 +465,7 @@ namespace UnityEngine
                 if (go.transform.m_parent == null && !go.destroyed) ActivateTree(go);
         }
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Instantiate(Object original)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (!(original is GameObject) && !(original is Component))
@@ -477,9 +477,6 @@ namespace UnityEngine
             {
                 clone = Serialization.CloneHierarchy(original, out root);
                 root.name = (original is GameObject og ? og.name : ((Component)original).gameObject.name) + "(Clone)";
-                if (parent != null) root.transform.SetParent(parent, worldSpace);
-                if (position.HasValue) root.transform.position = position.Value;
-                if (rotation.HasValue) root.transform.rotation = rotation.Value;
             }
             finally { building--; }
             if (building == 0) ActivateTree(root);
@@ -580,12 +577,6 @@ namespace UnityEngine
             if (c != null && c.owner == owner) c.done = true;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines)
-                if (c.owner == owner && c.stack.Contains(routine)) c.done = true;
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines)
@@ -596,14 +587,6 @@ namespace UnityEngine
         {
             invokes.Add((owner, method, time + delay));
         }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
 
         #endregion
 
