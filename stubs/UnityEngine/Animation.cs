@@ -38,7 +38,6 @@ namespace UnityEngine
         }
 
         public void SetInteger(string name, int value) => (integers ??= new Dictionary<string, int>())[name] = value;
-        public int GetInteger(string name) => integers != null && integers.TryGetValue(name, out int v) ? v : 0;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo
         {
@@ -63,7 +62,6 @@ namespace UnityEngine
         internal AnimationState(AnimationClip clip) { this.clip = clip; }
 
         public AnimationClip clip { get; }
-        public string name => clip.name;
         public float length => clip.length;
         public float speed { get => m_speed; set { Advance(); m_speed = value; } }
         public float time { get { Advance(); return m_time; } set { Advance(); m_time = value; } }

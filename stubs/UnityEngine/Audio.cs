@@ -10,7 +10,6 @@ namespace UnityEngine
         static readonly List<AudioSource> sources = new List<AudioSource>();
 
         public AudioClip clip;
-        public float volume = 1f;
         public bool loop;
         public bool mute;
         /// <summary>Plays the clip whenever the source becomes active and enabled (checked at the start of each frame).</summary>

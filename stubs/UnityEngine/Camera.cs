@@ -4,13 +4,8 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 3.6f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
-        public float depth;
 
         public static Camera main
         {
@@ -30,13 +25,7 @@ namespace UnityEngine
         static float UnitsPerPixel(Camera c) => Size(c) * 2f / Screen.height;
 
         public Vector3 ScreenToWorldPoint(Vector3 p) => ScreenToWorld(this, p);
-        public Vector3 WorldToScreenPoint(Vector3 p) => WorldToScreen(this, p);
         public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorld(this, new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 s = WorldToScreen(this, p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
         public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorld(this, new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
 
         /// <summary>A screen point (pixels, z = distance from the camera) in world space.</summary>

@@ -2,16 +2,11 @@
 // what is on top) and a group alpha.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
         public Camera worldCamera;
         public int sortingOrder;
         public bool overrideSorting;
-        public float planeDistance = 100;
-        public string sortingLayerName = "Default";
     }
 
     public sealed class CanvasGroup : Behaviour

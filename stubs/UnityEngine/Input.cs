@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
@@ -71,7 +71,6 @@ namespace UnityEngine
         }
 
         public static int touchCount => touching ? 1 : 0;
-        public static Touch[] touches => touching ? new[] { touch } : new Touch[0];
 
         public static Touch GetTouch(int index)
         {
@@ -83,7 +82,6 @@ namespace UnityEngine
         public static Vector3 mousePosition => lastPosition;
 
         public static bool GetMouseButton(int button) => button == 0 && touching && touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled;
-        public static bool GetMouseButtonDown(int button) => button == 0 && touching && touch.phase == TouchPhase.Began;
         public static bool GetMouseButtonUp(int button) => button == 0 && touching && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled);
 
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);

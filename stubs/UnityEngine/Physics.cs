@@ -39,13 +39,11 @@ namespace UnityEngine
         public Transform transform => collider != null ? collider.transform : null;
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Collider() { Physics.colliders.Add(this); }
 

@@ -9,11 +9,8 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         [SerializeField] Material m_Material;
         [NonSerialized] bool ownMaterial;
-
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; ownMaterial = false; } }
 
         /// <summary>The renderer's own copy of its material, made on first use as Unity does.</summary>
         public Material material
@@ -37,21 +34,13 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = { Vector3.zero, new Vector3(0, 0, 1) };
 
-        public int positionCount
-        {
-            get => m_Positions.Length;
-            set => Array.Resize(ref m_Positions, Math.Max(0, value));
-        }
-
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
     public sealed class ParticleSystem : Component

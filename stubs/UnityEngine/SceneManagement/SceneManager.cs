@@ -4,19 +4,16 @@ using System;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
     }
 
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName);
         public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }

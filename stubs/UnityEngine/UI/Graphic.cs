@@ -8,33 +8,24 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
-        public Material material;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
 
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum Type { Simple, Filled }
 
         [SerializeField] float m_FillAmount = 1f;
         public Sprite sprite;
         public Type type;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public int fillOrigin;
         public bool fillClockwise = true;
-        public bool preserveAspect;
 
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 
@@ -49,8 +40,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
-        public TextAnchor alignment = TextAnchor.UpperLeft;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
     }
