@@ -29,6 +29,5 @@ namespace Firebase.Auth
 
         public string UserId { get; }
         public string DisplayName { get; }
-        public string Email { get; }
     }
 }

@@ -136,8 +136,6 @@ namespace Firebase.Database
         public object Value => ToValue(node);
 
         public long ChildrenCount => node is JsonObject o ? o.Count : 0;
-        public IEnumerable<DataSnapshot> Children =>
-            node is JsonObject o ? o.Select(p => new DataSnapshot(p.Key, p.Value)).ToList() : new List<DataSnapshot>();
 
         public DataSnapshot Child(string path)
         {

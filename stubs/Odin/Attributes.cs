@@ -4,7 +4,7 @@ using System;
 
 namespace Sirenix.OdinInspector
 {
-    public enum ButtonSizes { Small, Medium, Large }
+    public enum ButtonSizes { Medium }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class BoxGroupAttribute : Attribute

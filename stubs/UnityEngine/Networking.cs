@@ -23,7 +23,6 @@ namespace UnityEngine
         WWW(string url) { this.url = url; }
 
         public string url { get; }
-        public bool isDone => true;
         /// <summary>Null on success, else the failure.</summary>
         public string error { get; private set; }
         /// <summary>Null when the load failed.</summary>
@@ -89,8 +88,6 @@ namespace UnityEngine
         public bool Equals(Hash128 other) => high == other.high && low == other.low;
         public override bool Equals(object obj) => obj is Hash128 h && Equals(h);
         public override int GetHashCode() => HashCode.Combine(high, low);
-        public static bool operator ==(Hash128 a, Hash128 b) => a.Equals(b);
-        public static bool operator !=(Hash128 a, Hash128 b) => !a.Equals(b);
     }
 
     public class AssetBundle : Object

@@ -12,7 +12,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public enum PersistentListenerMode { Void, EventDefined, Object, Int, Float, String, Bool }
+    public enum PersistentListenerMode { Void, EventDefined, Object, Int, Bool }
 
     /// <summary>A call wired in the scene file: a public method of the target, with no argument, a fixed one, or the event's own.</summary>
     [Serializable]
@@ -23,8 +23,6 @@ namespace UnityEngine.Events
         public PersistentListenerMode mode;
         public Object objectArgument;
         public int intArgument;
-        public float floatArgument;
-        public string stringArgument;
         public bool boolArgument;
         [NonSerialized] internal MethodInfo method;
 
@@ -32,8 +30,6 @@ namespace UnityEngine.Events
         {
             PersistentListenerMode.Object => objectArgument,
             PersistentListenerMode.Int => intArgument,
-            PersistentListenerMode.Float => floatArgument,
-            PersistentListenerMode.String => stringArgument,
             _ => boolArgument
         };
     }
@@ -62,12 +58,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, int argument) =>
             Add(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Int, intArgument = argument });
 
-        public void AddPersistentListener(Object target, string methodName, float argument) =>
-            Add(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Float, floatArgument = argument });
-
-        public void AddPersistentListener(Object target, string methodName, string argument) =>
-            Add(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.String, stringArgument = argument });
-
         public void AddPersistentListener(Object target, string methodName, bool argument) =>
             Add(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Bool, boolArgument = argument });
 
@@ -80,8 +70,6 @@ namespace UnityEngine.Events
                 throw new ArgumentException($"{call.target?.GetType().Name} has no public method {call.methodName} for a {call.mode} call");
             m_PersistentCalls.Add(call);
         }
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
         MethodInfo Method(PersistentCall c)
         {
@@ -104,10 +92,6 @@ namespace UnityEngine.Events
         }
 
         protected void AddCall(Delegate call) => m_Calls.Add(call);
-        protected void RemoveCall(Delegate call) => m_Calls.Remove(call);
-
-        /// <summary>Removes the listeners added at run time; the persistent calls stay.</summary>
-        public void RemoveAllListeners() => m_Calls.Clear();
 
         /// <summary>Runs the persistent calls (skipping a destroyed target) and returns the run-time listeners to call next.</summary>
         protected Delegate[] InvokePersistent(object[] args)
@@ -127,7 +111,6 @@ namespace UnityEngine.Events
     {
         protected override Type[] ArgumentTypes => Type.EmptyTypes;
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -140,7 +123,6 @@ namespace UnityEngine.Events
     {
         protected override Type[] ArgumentTypes => new[] { typeof(T0) };
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0)
         {
