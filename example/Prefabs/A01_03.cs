@@ -48,14 +48,14 @@ namespace Example
 
             var collect = Build.Image("CollectUI", ui.transform, 0, -280, 1200, 140, "tray");
             var remove = Build.Image("Image", collect.transform, -530, 0, 100, 100, "remove");
-            remove.gameObject.Add<Button>().targetGraphic = remove;
+            remove.gameObject.Add<Button>();
             var pos = Build.UI("Pos", collect.transform);
             for (int i = 0; i < 10; i++) Build.Object("Pos" + i, pos.transform, -430 + i * 80, 0);
             Build.UI("Locker", collect.transform);
             var number = Build.Text("NumberText", collect.transform, "0", 400, 0, 100, 100);
             Spine("Effect", number.transform, 0, 0, 100, 100).raycastTarget = false;
             var check = Spine("CheckBtn", collect.transform, 530, 0, 120, 100);
-            check.gameObject.Add<Button>().targetGraphic = check;
+            check.gameObject.Add<Button>();
 
             var sound = Build.SoundManager(root, "right", "wrong", "reel", "touch_fish", "question");
             activity.m_objActivity = game;

@@ -17,7 +17,7 @@ namespace Example
             Build.Image("ballmachine_Event", canvas, -480, -100, 220, 260).gameObject.Add<EventTrigger>();
             var monster = Spine("dolphin_mon", canvas, -100, 20, 260, 300);
             var sub = Build.Image("SubBall", monster.transform, 0, -110, 100, 80, "sub_ball");
-            sub.gameObject.Add<Button>().targetGraphic = sub;
+            sub.gameObject.Add<Button>();
             Spine("dolphin_Right", canvas, 310, -20, 260, 300);
             var bubble = Build.Image("Bubble", canvas, 310, 220, 380, 120, "bubble");
             for (int i = 0; i < 5; i++) Spine("Circle" + (i + 1), bubble.transform, -140 + i * 70, 0, 60, 60);
@@ -32,7 +32,7 @@ namespace Example
                 Build.Object("End" + (i + 1), ends.transform, 230 + i * 40, -120);
             }
             var answer = Spine("btn_answer", canvas, 540, -280, 160, 100);
-            answer.gameObject.Add<Button>().targetGraphic = answer;
+            answer.gameObject.Add<Button>();
 
             var sound = Build.SoundManager(root, "machine", "throw", "wrong", "correct", "ball_fly", "ball_remove", "ball_pop", "bubble");
             return root;

@@ -23,7 +23,6 @@ namespace Example
             var hp = Build.UI("HP", tree.transform, 0, 230, 200, 30);
             Tween(Build.Image("Bar", hp.transform, 0, 0, 200, 30, "hp_bar").gameObject, DOTweenAnimationType.Fade, 0, 0.5f);
             var inside = Build.Image("Inside", hp.transform, 0, 0, 190, 20, "hp_inside");
-            inside.type = Image.Type.Filled;
             Tween(inside.gameObject, DOTweenAnimationType.Fade, 0, 0.5f);
 
             A02_03Prefab.Grid(game);
@@ -39,7 +38,6 @@ namespace Example
                 GameObject shape = A02_03Prefab.Shape(name, list.transform);
                 shape.Add<Animator>();
                 var button = shape.Add<Button>();
-                button.targetGraphic = shape.GetComponent<Image>();
                 button.onClick.AddPersistentListener(activity, "CheckClickObject", shape);
             }
             var black = Build.Image("Black", game, 0, 0, Screen.width, Screen.height, "black");

@@ -26,7 +26,7 @@ namespace Example
                 item.rectTransform.sizeDelta = new Vector2(120, 120);
                 item.startingAnimation = "button";
                 item.startingLoop = true;
-                item.gameObject.Add<Button>().targetGraphic = item;
+                item.gameObject.Add<Button>();
                 Build.Image("Base", item.transform, 0, 0, 120, 120, shape);
                 Build.Image("OutLine", item.transform, 0, 0, 120, 120, shape + "_outline");
             }

@@ -38,7 +38,7 @@ namespace Example
                 line.rectTransform.pivot = new Vector2(0.5f, 1);
                 var image = Build.Image("Image", cookie.transform, 0, -300, 100, 100);
                 image.sprite = btnCookies[0];
-                image.gameObject.Add<Button>().targetGraphic = image;
+                image.gameObject.Add<Button>();
                 Build.Image("Knot" + i, knots.transform, 0, 0, 20, 20, "knot");
             }
             foreach (var grid in new[] { lines.Add<MakeGrid>(), knots.Add<MakeGrid>() })

@@ -29,11 +29,9 @@ namespace Example
             grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
             grid.constraintCount = 1;
             var toggle = Build.Image("Toggle", group.transform, 0, 0, 50, 50).gameObject.Add<Toggle>();
-            toggle.targetGraphic = toggle.GetComponent<Image>();
 
             var transition = Build.UI("ActivityTransition", canvas.transform, 0, 0, Screen.width, Screen.height);
             var filled = Build.Image("Filled", transition.transform, 0, 0, Screen.width, Screen.height);
-            filled.type = Image.Type.Filled;
             var runner = Build.Object("Runner", transition.transform).Add<SkeletonAnimation>();
 
             var close = Build.MSButton("CloseButton", canvas.transform, null, null, -580, 300, 80, 80);

@@ -39,7 +39,6 @@ namespace Example
             {
                 var image = Build.Image("Level" + "AB"[i], canvas, -560, 200 - 120 * i, 120, 100);
                 toggles[i] = image.gameObject.Add<Toggle>();
-                toggles[i].targetGraphic = image;
                 toggles[i].group = group;
                 toggleAnims[i] = Anim(image.transform);
             }

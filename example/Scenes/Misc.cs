@@ -106,7 +106,6 @@ namespace Example
             var gate = Build.UI("SimplePasswordSubmitPopup", canvas, 0, 0, 0, 0).Add<UISimplePasswordSubmitPopup>();
             var gateBody = Popup("Gate", gate.transform, 800, 500);
             var progress = Build.Image("Progress", gateBody.transform, 0, -200, 600, 30);
-            progress.type = Image.Type.Filled;
             var numbers = new GameObject[10];
             for (int i = 0; i < numbers.Length; i++)
             {

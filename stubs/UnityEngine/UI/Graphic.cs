@@ -20,11 +20,9 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Filled }
 
         [SerializeField] float m_FillAmount = 1f;
         public Sprite sprite;
-        public Type type;
         public bool fillClockwise = true;
 
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }

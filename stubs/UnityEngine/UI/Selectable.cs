@@ -14,7 +14,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] bool m_Interactable = true;
-        public Graphic targetGraphic;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 
