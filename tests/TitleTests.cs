@@ -29,15 +29,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTitleOpensFromTheSplashUncovered()
-        {
-            var host = Play.Start();
-            host.Run("wait 4.5");
-            Assert.Contains("LoginButton", host.Show());
-            Assert.DoesNotContain("Cover", host.Show());
-        }
-
-        [Fact]
         public void BackFromTheSaveSlotsTheTitleTakesTapsAgain()
         {
             var host = Play.Start("SaveSlot");

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace DG.Tweening
@@ -21,9 +20,6 @@ namespace DG.Tweening
         /// <summary>Whether the tween is dropped when complete; a later DOPlay or DORestart makes a new one.</summary>
         public bool autoKill = true;
         public bool hasOnPlay;
-        public UnityEvent onPlay;
-        public bool hasOnComplete;
-        public UnityEvent onComplete;
 
         [NonSerialized] Tween tween;
 
@@ -62,18 +58,16 @@ namespace DG.Tweening
             tween?.Kill();
             Tweener t = CreateTween().SetDelay(delay).SetEase(easeType).SetLoops(loops, loopType);
             t.autoKill = autoKill;
-            if (hasOnComplete) t.onComplete = () => onComplete?.Invoke();
             tween = t;
         }
 
         void Play()
         {
             tween.playing = true;
-            if (hasOnPlay) onPlay?.Invoke();
         }
     }
 
-    public enum DOTweenAnimationType { Move, LocalMove, Rotate, LocalRotate, Scale, Color, Fade }
+    public enum DOTweenAnimationType { LocalMove, LocalRotate, Scale, Fade }
 
     /// <summary>One tween of its target (a component; its own Transform or Graphic/CanvasGroup when
     /// unset) to an end value.</summary>
@@ -81,30 +75,20 @@ namespace DG.Tweening
     {
         public Component target;
         public DOTweenAnimationType animationType;
-        /// <summary>End of Move/LocalMove (a RectTransform's Move is its anchored, here local,
-        /// position) and of Rotate/LocalRotate (Euler angles).</summary>
+        /// <summary>End of LocalMove (position) and of LocalRotate (Euler angles).</summary>
         public Vector3 endValueV3;
         /// <summary>End of Scale (uniform) and Fade (alpha).</summary>
         public float endValueFloat;
-        public Color endValueColor = Color.white;
-        /// <summary>Ends are added to the start values.</summary>
-        public bool isRelative;
         public RotateMode optionalRotationMode;
 
         internal override Tweener CreateTween()
         {
             Transform t = target != null ? target.transform : transform;
-            Tweener tw;
             switch (animationType)
             {
-                case DOTweenAnimationType.Move:
-                    tw = t is RectTransform ? t.DOLocalMove(endValueV3, duration) : t.DOMove(endValueV3, duration);
-                    break;
-                case DOTweenAnimationType.LocalMove: tw = t.DOLocalMove(endValueV3, duration); break;
-                case DOTweenAnimationType.Rotate: tw = t.DORotate(endValueV3, duration, optionalRotationMode); break;
-                case DOTweenAnimationType.LocalRotate: tw = t.DOLocalRotate(endValueV3, duration, optionalRotationMode); break;
-                case DOTweenAnimationType.Scale: tw = t.DOScale(endValueFloat, duration); break;
-                case DOTweenAnimationType.Color: tw = (target as Graphic ?? GetComponent<Graphic>()).DOColor(endValueColor, duration); break;
+                case DOTweenAnimationType.LocalMove: return t.DOLocalMove(endValueV3, duration);
+                case DOTweenAnimationType.LocalRotate: return t.DOLocalRotate(endValueV3, duration, optionalRotationMode);
+                case DOTweenAnimationType.Scale: return t.DOScale(endValueFloat, duration);
                 default:
                     CanvasGroup cg = target as CanvasGroup;
                     Graphic g = target as Graphic;
@@ -113,12 +97,9 @@ namespace DG.Tweening
                         cg = GetComponent<CanvasGroup>();
                         g = GetComponent<Graphic>();
                     }
-                    tw = cg != null ? cg.DOFade(endValueFloat, duration)
+                    return cg != null ? cg.DOFade(endValueFloat, duration)
                         : Tweener.To(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), endValueFloat, duration);
-                    break;
             }
-            tw.relative = isRelative;
-            return tw;
         }
     }
 
@@ -127,18 +108,16 @@ namespace DG.Tweening
     public class DOTweenPath : ABSAnimationComponent
     {
         public List<Vector3> wps = new List<Vector3>();
-        /// <summary>Waypoints are offsets from the start position.</summary>
-        public bool relative;
         /// <summary>Waypoints are local positions.</summary>
         public bool isLocal;
 
         internal override Tweener CreateTween()
         {
             Transform t = transform;
-            return new Tweener(t, duration, _ =>
+            return new Tweener(t, duration, () =>
             {
                 var points = new List<Vector3> { isLocal ? t.localPosition : t.position };
-                foreach (Vector3 p in wps) points.Add(relative ? points[0] + p : p);
+                points.AddRange(wps);
                 var lengths = new float[points.Count];
                 for (int i = 1; i < points.Count; i++) lengths[i] = lengths[i - 1] + (points[i] - points[i - 1]).magnitude;
                 return f =>

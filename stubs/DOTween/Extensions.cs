@@ -113,11 +113,11 @@ namespace DG.Tweening
 
         /// <summary>Tweens the Euler angles; in Fast mode each angle turns by less than half a turn.</summary>
         static Tweener Rotate(Transform target, bool local, Vector3 end, float duration, RotateMode mode) =>
-            new Tweener(target, duration, rel =>
+            new Tweener(target, duration, () =>
             {
                 Vector3 s = local ? target.localEulerAngles : target.eulerAngles;
-                Vector3 e = rel ? s + end : end;
-                if (mode == RotateMode.Fast && !rel)
+                Vector3 e = end;
+                if (mode == RotateMode.Fast)
                     for (int i = 0; i < 3; i++)
                     {
                         float d = (e[i] - s[i]) % 360;

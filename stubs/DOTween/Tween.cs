@@ -15,7 +15,7 @@ namespace DG.Tweening
     /// <summary>Unset is the default ease (OutQuad).</summary>
     public enum Ease { Unset, Linear, InOutSine, OutQuad, OutBack }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     /// <summary>Fast turns the short way round; FastBeyond360 goes to the end angles as given.</summary>
     public enum RotateMode { Fast, FastBeyond360 }
@@ -112,44 +112,43 @@ namespace DG.Tweening
     /// <summary>A tween of one value of one target, made by the shortcut methods.</summary>
     public sealed class Tweener : Tween
     {
-        /// <summary>Given whether the end is relative to the start, reads the start value and returns
-        /// the setter of the value at an eased fraction (0 start, 1 end, beyond for loops and overshoot).</summary>
-        readonly Func<bool, Action<float>> setup;
+        /// <summary>Reads the start value and returns the setter of the value at an eased fraction
+        /// (0 start, 1 end, beyond for overshoot).</summary>
+        readonly Func<Action<float>> setup;
         Action<float> set;
-        internal bool relative;
 
-        internal Tweener(Object target, float duration, Func<bool, Action<float>> setup) : base(true)
+        internal Tweener(Object target, float duration, Func<Action<float>> setup) : base(true)
         {
             this.target = target;
             this.duration = duration;
             this.setup = setup;
         }
 
-        internal override void Startup() => set = setup(relative);
+        internal override void Startup() => set = setup();
 
         internal override void Apply(int loop, float t)
         {
             float f = duration > 0 ? t / duration : 1;
             if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1 - f;
-            set(Evaluate(ease, f) + (loopType == LoopType.Incremental ? loop : 0));
+            set(Evaluate(ease, f));
         }
 
         internal static Tweener To(Object target, Func<float> get, Action<float> set, float end, float duration) =>
-            new Tweener(target, duration, rel =>
+            new Tweener(target, duration, () =>
             {
-                float s = get(), e = rel ? s + end : end;
-                return f => set(s + (e - s) * f);
+                float s = get();
+                return f => set(s + (end - s) * f);
             });
 
         internal static Tweener To(Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
-            new Tweener(target, duration, rel =>
+            new Tweener(target, duration, () =>
             {
-                Vector3 s = get(), e = rel ? s + end : end;
-                return f => set(Vector3.LerpUnclamped(s, e, f));
+                Vector3 s = get();
+                return f => set(Vector3.LerpUnclamped(s, end, f));
             });
 
         internal static Tweener To(Object target, Func<Color> get, Action<Color> set, Color end, float duration) =>
-            new Tweener(target, duration, rel =>
+            new Tweener(target, duration, () =>
             {
                 Color s = get();
                 return f => set(new Color(s.r + (end.r - s.r) * f, s.g + (end.g - s.g) * f, s.b + (end.b - s.b) * f, s.a + (end.a - s.a) * f));

@@ -17,8 +17,8 @@ namespace Firebase.Database
 {
     public sealed class FirebaseDatabase
     {
-        /// <summary>The shipped starting content; the host may point it elsewhere.</summary>
-        public static string shippedFile = Path.Combine(AppContext.BaseDirectory, "Firebase", "database.json");
+        /// <summary>The shipped starting content.</summary>
+        static readonly string shippedFile = Path.Combine(AppContext.BaseDirectory, "Firebase", "database.json");
 
         /// <summary>The live copy in the host's data folder, made from the shipped file on first use.</summary>
         public static string liveFile => Path.Combine(Engine.dataPath, "database.json");
@@ -69,7 +69,7 @@ namespace Firebase.Database
         internal Query(string[] path) { this.path = path; }
 
         public Task<DataSnapshot> GetValueAsync() =>
-            Task.FromResult(new DataSnapshot(path.LastOrDefault(), FirebaseDatabase.Find(FirebaseDatabase.Load(), path)));
+            Task.FromResult(new DataSnapshot(FirebaseDatabase.Find(FirebaseDatabase.Load(), path)));
     }
 
     public sealed class DatabaseReference : Query
@@ -122,13 +122,11 @@ namespace Firebase.Database
     {
         readonly JsonNode node;
 
-        internal DataSnapshot(string key, JsonNode node)
+        internal DataSnapshot(JsonNode node)
         {
-            Key = key;
             this.node = node;
         }
 
-        public string Key { get; }
         public bool Exists => node != null;
 
         /// <summary>A Dictionary&lt;string, object&gt; for an object, a List&lt;object&gt; for an array,
@@ -140,7 +138,7 @@ namespace Firebase.Database
         public DataSnapshot Child(string path)
         {
             string[] keys = FirebaseDatabase.Split(path);
-            return new DataSnapshot(keys.LastOrDefault(), FirebaseDatabase.Find(node, keys));
+            return new DataSnapshot(FirebaseDatabase.Find(node, keys));
         }
 
         public bool HasChild(string path) => Child(path).Exists;

@@ -80,8 +80,6 @@ namespace UnityEngine
     /// <summary>A C# object standing for a Java interface; Android calls its methods by name.</summary>
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+        public AndroidJavaProxy(string javaInterface) { }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public AudioClip clip;
         public bool loop;
-        public bool mute;
         /// <summary>Plays the clip whenever the source becomes active and enabled (checked at the start of each frame).</summary>
         public bool playOnAwake = true;
 
@@ -63,7 +62,7 @@ namespace UnityEngine
 
         void Report(AudioClip played)
         {
-            if (!mute) Engine.output("[sound] " + played.name);
+            Engine.output("[sound] " + played.name);
         }
     }
 }

@@ -70,9 +70,9 @@ namespace UnityEngine.UI
                 if (m_IsOn == value) return;
                 m_IsOn = value;
                 bool inGroup = m_Group != null && m_Group.isActiveAndEnabled && IsActive();
-                if (inGroup && (m_IsOn || !m_Group.allowSwitchOff && !m_Group.AnyTogglesOn()))
+                if (inGroup && (m_IsOn || !m_Group.AnyTogglesOn()))
                 {
-                    // The last toggle on in a group that cannot be switched off stays on.
+                    // The last toggle on in a group stays on.
                     m_IsOn = true;
                     foreach (Toggle other in m_Group.Toggles())
                         if (other != this) other.isOn = false;
@@ -90,7 +90,6 @@ namespace UnityEngine.UI
     /// <summary>The toggles whose group it is: at most one of them is on.</summary>
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
 
         internal Toggle[] Toggles() => FindObjectsOfType<Toggle>().Where(t => t.group == this).ToArray();
 
