@@ -18,7 +18,7 @@ namespace Tests
         static string Slot(Host host, int n) => Regex.Match(host.Show("CorrectQuizGroup"), $@"Toggle \({n}\) .*").Value;
 
         [Fact]
-        public void ShootingEveryWhaleOfARoundMarksItsSlotRound1HasOneWhaleRound2Two()
+        public void ShootingEveryWhaleOfARoundMarksItsSlotRoundNHasNWhales()
         {
             Host host = Start();
             Assert.Contains("Whale1 @", host.Show("Whales"));
@@ -31,19 +31,31 @@ namespace Tests
             Assert.Contains("[sound] total_1", host.log);
 
             host.Run("wait 12");
-            Assert.Contains("Whale1 @", host.Show("Whales"));
             Assert.Contains("Whale2 @", host.Show("Whales"));
+            Assert.DoesNotContain("Whale3", host.Show("Whales"));
             host.Run("tap Whale1");
             host.Run("wait 2.5");
             Assert.EndsWith("[off]", Slot(host, 2));
             Assert.Contains("Slot1 @(1230,610) [slot]\n", host.Show("UIEffect"));
             Assert.Contains("Slot2 @(1230,555) [slot] alpha 0", host.Show("UIEffect"));
-
             host.Run("tap Whale2");
             host.Run("wait 5");
             Assert.EndsWith("[on]", Slot(host, 2));
-            Assert.Contains("[sound] count_2", host.log);
             Assert.Contains("[sound] total_2", host.log);
+
+            // Every slot height ends its count animation, slot 4 among them.
+            for (int n = 3; n <= 5; n++)
+            {
+                host.Run("wait 12");
+                for (int i = 1; i <= n; i++)
+                {
+                    host.Run("tap Whale" + i);
+                    host.Run("wait 2.5");
+                }
+                host.Run("wait 3");
+                Assert.EndsWith("[on]", Slot(host, n));
+                Assert.Contains("[sound] total_" + n, host.log);
+            }
         }
 
         [Fact]

@@ -56,8 +56,14 @@ namespace Tests
             host.Run("tap btn_answer");
             Assert.Contains("[sound] wrong", host.Run("wait 1.2"));
             Assert.Contains("dolphin_mon @(540,380) <wrong>", host.Show("A01_04"));
-            host.Run("wait 1.5");
+            Assert.Contains("dolphin_Right @(950,340) <wrong>", host.Show("A01_04"));
+            // Each dolphin returns to idle after its own "wrong" (1 s on the right, 2 s on the left).
+            host.Run("wait 1");
+            Assert.Contains("dolphin_mon @(540,380) <wrong>", host.Show("A01_04"));
+            Assert.Contains("dolphin_Right @(950,340) <idle>", host.Show("A01_04"));
+            host.Run("wait 1");
             string shown = host.Show("A01_04");
+            Assert.Contains("dolphin_mon @(540,380) <idle>", shown);
             Assert.Contains("Bubble", shown);
             Assert.DoesNotContain("btn_answer", shown);
             Assert.Contains("Toggle (1) @(55,685) [off]", host.Show("CorrectQuizGroup"));

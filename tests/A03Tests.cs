@@ -90,6 +90,13 @@ namespace Tests
             for (int i = 0; i < 7; i++)
             {
                 WaitFor(host, () => Shape() != "");
+                if (i == 6)
+                {
+                    // A shape caught into the box counts once: tapping it there does nothing.
+                    host.Run("tap Phase_1/Box_fBone/Items/" + Regex.Match(host.Show("Phase_1/Box_fBone/Items"), @"(donut|jelly|star) @").Groups[1].Value);
+                    host.Run("wait 8");
+                    Assert.DoesNotContain("object_", Show(host, "Phase_2/Control"));
+                }
                 host.Run($"tap Phase_1/Control/{Shape()}");
                 host.Run("wait 3.5");
             }

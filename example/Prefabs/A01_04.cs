@@ -18,7 +18,9 @@ namespace Example
             var monster = Spine("dolphin_mon", canvas, -100, 20, 260, 300);
             var sub = Build.Image("SubBall", monster.transform, 0, -110, 100, 80, "sub_ball");
             sub.gameObject.Add<Button>();
-            Spine("dolphin_Right", canvas, 310, -20, 260, 300);
+            // The two dolphins' "wrong" animations differ in length, as their art would.
+            monster.animationLengths.Add(new AnimationLength("wrong", 2));
+            Spine("dolphin_Right", canvas, 310, -20, 260, 300).animationLengths.Add(new AnimationLength("wrong", 1));
             var bubble = Build.Image("Bubble", canvas, 310, 220, 380, 120, "bubble");
             for (int i = 0; i < 5; i++) Spine("Circle" + (i + 1), bubble.transform, -140 + i * 70, 0, 60, 60);
             // Each thrown ball lands at its BallControl place; an answer flies it to its BallControlEnd place.

@@ -94,9 +94,8 @@ namespace A01_01_ten
         yield break;
       }
       Color color = nowCountImage.color;
-      // Compares heights rounded to 0.1, so the loop ends once the image is within about 0.05 of
-      // the slot.
-      while (Mathf.Round(position.y * 10f) / 10f > Mathf.Round(_targets[count].transform.position.y * 10f) / 10f)
+      // The loop ends once the image is within 0.05 of the slot.
+      while (position.y - _targets[count].transform.position.y > 0.05f)
       {
         position = nowCountImage.transform.position;
         nowCountImage.transform.position = new Vector3(position.x, Mathf.Lerp(position.y, _targets[count].transform.position.y, Time.deltaTime * _countAniSpeed), position.z);

@@ -266,7 +266,7 @@ namespace A01_04_moreorless
                 m_pDolphin_Right.AnimationState.SetAnimation(0, "wrong", false);
                 float fAniTime2;
                 fAniTime2 = m_pDolphin_Right.AnimationState.GetCurrent(0).AnimationEnd;
-                m_pDolphin_Right.AnimationState.AddAnimation(0, "idle", true, fAniTime);
+                m_pDolphin_Right.AnimationState.AddAnimation(0, "idle", true, fAniTime2);
                 for (int i = 0; i < m_pMoveBall.Count; i++)
                 {
                     if (i >= m_iCount)

@@ -170,7 +170,8 @@ namespace A02_03_3Dfeatures1
                 }
                 else
                 {
-                    ListObjectData.Add(TrObject.gameObject);
+                    // Two-high blocks go first so each finds a free slot with a free slot below it.
+                    ListObjectData.Insert(iHeight == 2 ? 0 : ListObjectData.Count, TrObject.gameObject);
 
                     iAllHeight += iHeight;
 

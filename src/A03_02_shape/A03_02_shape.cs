@@ -264,6 +264,8 @@ namespace A03_02_shape
 
         IEnumerator P1GetItemAction(GameObject obj)
         {
+            // A caught shape counts once: its button stops taking clicks.
+            obj.GetComponent<Button>().enabled = false;
             Vector3 pos = obj.transform.position;
             // The shake and the move into the box run in parallel with the mascot sequence below.
             // Roughly 1 s of shaking matches the 1 s wait here.
