@@ -18,6 +18,8 @@ namespace Tests
             var host = new Host(data, "Level");
             host.Run("wait 1");
             Assert.Contains("\"1호 : 수와 숫자\"", host.Show("MonthLabel"));
+            Assert.Contains("Icon @(790,490) [A01_1]", host.Show("Week1"));
+            Assert.Contains("Icon @(1090,490) [A01_2]", host.Show("Week2"));
             host.Run("tap NextMonth");
             host.Run("tap NextMonth");
             Assert.Contains("\"3호 : 분류하기\"", host.Show("MonthLabel"));
@@ -38,6 +40,7 @@ namespace Tests
             Player player = DB.GetPlayer(0);
             Assert.Equal((DateTime.Now.ToShortDateString(), "A", 3, 2), (player.date, player.progress.level, player.progress.month, player.progress.activity));
             Assert.Equal("A03_03", Intent.GetValue("activityID"));
+            Assert.Contains("[sound] level_a_music", host.log);
 
             // Back another day: the popup opens again on the saved week.
             host = new Host(data, "Level");
@@ -53,7 +56,10 @@ namespace Tests
             var host = Play.Start("Level");
             host.Run("wait 1");
             for (int i = 0; i < 3; i++) host.Run("tap NextMonth");
-            host.Run("tap Week3");
+            Assert.Contains("Icon @(790,490) [A04_1]", host.Show("Week1"));
+            Assert.Contains("Icon @(790,210) [wait]", host.Show("Week3"));
+            Assert.Contains("Icon @(1090,210) [wait]", host.Show("Week4"));
+            host.Run("tap Week2");
             host.Run("wait 1");
             Assert.Contains("준비 중", host.Run("tap Basic"));
 
@@ -71,7 +77,7 @@ namespace Tests
         {
             var host = Play.Start("Level");
             Category category = Category.instance;
-            Assert.Equal(("A04_02", ""), (category.GetActivityID(Level.A, 4, 1), category.GetActivityID(Level.A, 4, 2)));
+            Assert.Equal(("A04_01", ""), (category.GetActivityID(Level.A, 4, 0), category.GetActivityID(Level.A, 4, 1)));
             Assert.Equal("", category.GetActivityInfo(Level.A, 4, 2).goal);
             Assert.False(category.ContainMonth(Level.B, 1));
 

@@ -1,5 +1,3 @@
-using System.Linq;
-using Com.ValvaNex.Kidmath.SceneController;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -71,7 +69,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PasswordResetIsRefusedAndAnEmptyEmailIsAskedFor()
+        public void PasswordResetIsRefusedAnEmptyEmailIsAskedForAndBothPopupsClose()
         {
             var host = Title();
             host.Run("tap LoginButton");
@@ -85,6 +83,13 @@ namespace Tests
             host.Run("tap PasswordResetPopup/Confirm");
             host.Run("wait 1");
             Assert.Contains("\"이메일을 입력해주세요\"", host.Show("Toast"));
+
+            host.Run("tap PasswordResetPopup/Close");
+            host.Run("wait 1");
+            Assert.StartsWith("PasswordResetPopup @(640,360) scale 0", host.Show("PasswordResetPopup"));
+            host.Run("tap LoginPopup/Close");
+            host.Run("wait 1");
+            Assert.StartsWith("LoginPopup @(640,360) scale 0", host.Show("LoginPopup"));
         }
 
         [Fact]
@@ -132,18 +137,15 @@ namespace Tests
         }
 
         [Fact]
-        public void TheDialogsYesEndsTheGameAndNoOnlyClosesIt()
+        public void TheBackKeyAsksToQuitYesEndsTheGameAndNoOnlyClosesIt()
         {
             var host = Title();
-            var title = Object.FindObjectOfType<SceneTitle>();
-            Engine.RunOnMain(() => title.showDialog("종료하시겠습니까?", "예", "아니오"));
-            Assert.Contains("[dialog] 종료하시겠습니까? [yes: 예] [no: 아니오]", host.log);
+            Assert.Contains("[dialog] 종료하시겠습니까? [yes: 예] [no: 아니오]", host.Run("key escape"));
 
             host.Run("dialog no");
-            host.Run("dialog yes");
             Assert.False(host.quit);
-
-            Engine.RunOnMain(() => title.showDialog("종료하시겠습니까?", "예", "아니오"));
+            Assert.Contains("LoginButton", host.Show());
+            Assert.Contains("[dialog] 종료하시겠습니까?", host.Run("key escape"));
             host.Run("dialog yes");
             Assert.True(host.quit);
         }

@@ -47,8 +47,8 @@ namespace Example
                 .Set("gettingPointEffectOrigin", Build.Prefab(GettingPointEffect))
                 .Set("activityTransition", transition.Add<UIActivityTransition>().Set("filledImage", filled).Set("anim", runner))
                 .Set("closeButton", close)
-                .Set("levelAMusic", Sound(canvas, "LevelAMusic", null))
-                .Set("levelBMusic", Sound(canvas, "LevelBMusic", null))
+                .Set("levelAMusic", Sound(canvas, "LevelAMusic", "level_a_music"))
+                .Set("levelBMusic", Sound(canvas, "LevelBMusic", "level_b_music"))
                 .Set("sfxGetPoint", Sound(canvas, "SfxGetPoint", "get_point"))
                 .Set("sfxQuizTransition", Sound(canvas, "SfxQuizTransition", "quiz_transition"));
         }
@@ -57,7 +57,7 @@ namespace Example
         {
             var source = Build.Object(name, canvas.transform).Add<AudioSource>();
             source.playOnAwake = false;
-            if (clip != null) source.clip = Build.Clip(clip);
+            source.clip = Build.Clip(clip);
             return source;
         }
 

@@ -88,9 +88,10 @@ namespace Example
             return button.gameObject;
         }
 
-        /// <summary>A popup (MSPopup) that opens and closes at once: no show or hide effect is selected.</summary>
+        /// <summary>A popup (MSPopup) that shows at once and hides by shrinking.</summary>
         static MSPopup Popup(string name, Transform parent) =>
-            Build.Image(name, parent, 0, 0, 600, 450).gameObject.Add<MSPopup>().Set("canShow", true).Set("canHide", true);
+            Build.Image(name, parent, 0, 0, 600, 450).gameObject.Add<MSPopup>().Set("canShow", true).Set("canHide", true)
+                .Set("hideValueTypeFlag", MSComponent.ValueTypeFlag.SCALE);
 
         static InputField Field(string name, Transform parent, float y)
         {

@@ -263,7 +263,8 @@ namespace UnityEngine
 
         static object Read(JsonNode n, Type t, object current)
         {
-            if (typeof(Object).IsAssignableFrom(t)) return current;
+            // Not Unity's: a reference written as a path loads that asset, as a prefab file's reference would.
+            if (typeof(Object).IsAssignableFrom(t)) return n is JsonValue pv && pv.TryGetValue(out string path) ? Resources.Load(path, t) : current;
             if (n == null) return t.IsValueType ? Activator.CreateInstance(t) : t == typeof(string) ? "" : current;
             if (t == typeof(string)) return n is JsonValue sv && sv.TryGetValue(out string s) ? s : n.ToJsonString();
             if (t == typeof(bool)) return n.GetValue<bool>();

@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using Com.ValvaNex.MSUI;
 using Com.ValvaNex.Kidmath.Messaging;
 using Com.ValvaNex.Kidmath.Activity;
+using Com.ValvaNex.Kidmath.Data;
 using Com.ValvaNex.Kidmath.UI;
 
 
@@ -57,6 +58,10 @@ namespace Com.ValvaNex.Kidmath.SceneController
             activity = FindObjectOfType<ActivityBase>();
             activity.OnCorrected += OnActivityCorrected;
             correctQuizGroup.Init(activity.quizCount);
+
+            // The chosen level's music plays; level A's when no level is given.
+            if ((Category.Level)Intent.GetValue("activityLevel", Category.Level.A) == Category.Level.B) levelBMusic.Play();
+            else levelAMusic.Play();
 
             yield return null;
 

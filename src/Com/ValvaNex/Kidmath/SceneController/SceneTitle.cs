@@ -99,6 +99,15 @@ namespace Com.ValvaNex.Kidmath.SceneController
             UIBlock.instance.Hide();
         }
 
+        private void Update()
+        {
+            // The back key asks whether to quit the game.
+            if (Input.GetKeyUp(KeyCode.Escape))
+            {
+                showDialog("종료하시겠습니까?", "예", "아니오");
+            }
+        }
+
         private void OnDestroy()
         {
             // Unload(true) also frees the objects loaded from the bundle.
