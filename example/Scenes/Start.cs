@@ -1,3 +1,4 @@
+using Com.ValvaNex.Kidmath.Main;
 using Com.ValvaNex.Kidmath.SceneController;
 using Com.ValvaNex.Kidmath.Splash;
 using Com.ValvaNex.Kidmath.UI;
@@ -12,6 +13,8 @@ namespace Example
         static void Init()
         {
             Build.Camera();
+            // Kept across scenes, so pause and resume are seen in every scene.
+            Build.Object("SceneDetector").Add<SceneDetector>();
             var helper = Build.Object("DOTweenInitHelper");
             Build.Object("SceneInit").Add<SceneInit>()
                 .Set("nextScene", "Splash")

@@ -1,6 +1,7 @@
 // Stand-in for the Easy Movie Texture video player component (MediaPlayerCtrl). There is no video:
 // the player keeps a length and a play position. The first Play shows the first frame on the next
-// frame (OnVideoFirstFrameReady); after the video's length of playing, OnEnd.
+// frame (OnVideoFirstFrameReady); after the video's length of playing, OnEnd. It prints when the
+// video starts and when it ends.
 using System;
 using UnityEngine;
 
@@ -24,6 +25,7 @@ public class MediaPlayerCtrl : MonoBehaviour
         if (playing) return;
         if (position >= length) position = 0;
         playing = true;
+        Debug.Log("[video] play");
     }
 
     void Update()
@@ -38,6 +40,7 @@ public class MediaPlayerCtrl : MonoBehaviour
         position += Time.deltaTime;
         if (position < length) return;
         playing = false;
+        Debug.Log("[video] end");
         if (OnEnd != null) OnEnd();
     }
 }
