@@ -12,7 +12,7 @@ namespace Example
     {
         public static void Main(string[] args)
         {
-            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".kidmath");
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-data");
             var rest = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {

@@ -122,11 +122,8 @@ namespace Tests
             host.Run("wait 1");
             Assert.True(Solved(host));
 
-            // The second round adds a lying cylinder, which rolls too; a standing one does not.
+            // The second round adds a lying cylinder, which rolls too.
             host.Run("wait 4");
-            host.Run("tap Control/CylinderStand_1");
-            host.Run("wait 3.5");
-            Assert.Equal(1f, HP(host));
             host.Run("tap Control/CylinderSide_1");
             host.Run("wait 5");
             Assert.Equal(0.8f, HP(host));

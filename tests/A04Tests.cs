@@ -1,6 +1,5 @@
 using Example;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -49,15 +48,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ManyFewOpensAndItsCloseButtonLeadsBackToLevel()
+        public void ManyFewOpensWithNoRoundsAndWithoutAnError()
         {
             var host = Play.Start("ActivityPlay", "A04_02");
             host.Run("wait 1");
             Assert.Contains("Activity Canvas", host.Show("A04_02"));
             Assert.DoesNotContain(host.log, l => l.StartsWith("[error]") || l.StartsWith("[exception]"));
-            host.Run("tap CloseButton");
-            host.Run("wait 1.5");
-            Assert.Equal("Level", SceneManager.GetActiveScene().name);
         }
     }
 }

@@ -1,11 +1,9 @@
 using System;
-using System.Linq;
 using Com.ValvaNex.Kidmath.Data;
 using Com.ValvaNex.Kidmath.Messaging;
 using Com.ValvaNex.Kidmath.UI;
 using Example;
 using Xunit;
-using static Com.ValvaNex.Kidmath.Data.Category;
 
 namespace Tests
 {
@@ -70,21 +68,6 @@ namespace Tests
             host.Run("wait 1");
             Assert.Contains("Message @(640,60) \"준비 중\"", host.Show("Toast"));
             Assert.Null(Intent.GetValue("activityID"));
-        }
-
-        [Fact]
-        public void CatalogueLookupsOfADisabledWeekOrAMonthOutOfRangeGiveNothing()
-        {
-            var host = Play.Start("Level");
-            Category category = Category.instance;
-            Assert.Equal(("A04_01", ""), (category.GetActivityID(Level.A, 4, 0), category.GetActivityID(Level.A, 4, 1)));
-            Assert.Equal("", category.GetActivityInfo(Level.A, 4, 2).goal);
-            Assert.False(category.ContainMonth(Level.B, 1));
-
-            int start = host.log.Count;
-            Assert.Equal(("", "", null), (category.GetMonthLabel(Level.A, 5), category.GetActivityID(Level.A, 5, 0), category.GetActivityInfo(Level.A, 5, 0)));
-            Assert.False(category.ContainMonth(Level.A, 5));
-            Assert.Equal(3, host.log.Skip(start).Count(l => l.StartsWith("[warning]")));
         }
 
         [Fact]

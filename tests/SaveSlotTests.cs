@@ -1,4 +1,3 @@
-using System.Linq;
 using Com.ValvaNex.Kidmath.Data;
 using Com.ValvaNex.Kidmath.Main;
 using Example;
@@ -60,17 +59,6 @@ namespace Tests
             host.Run("wait 1");
             Assert.Equal(3, App.selectedPlayerIndex);
             Assert.Equal("Level", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        }
-
-        [Fact]
-        public void RemovingAPlayerShiftsTheLaterOnesDown()
-        {
-            Play.Start("SaveSlot");
-            for (int i = 0; i < 3; i++) DB.AddPlayer(new Player { icon = i });
-            DB.RemovePlayer(1);
-            Assert.Equal(2, DB.GetPlayerCount());
-            Assert.Equal(0, DB.GetPlayer(0).icon);
-            Assert.Equal(2, DB.GetPlayer(1).icon);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace Tests
 {
     public class TitleTests
     {
-        static readonly string[] apps = { "\"Kidmath Clock\"", "\"Kidmath Coins\"", "\"Kidmath Shapes\"" };
+        static readonly string[] apps = { "\"Clock\"", "\"Coins\"", "\"Shapes\"" };
 
         /// <summary>The title once its scene-transition cover has gone.</summary>
         static Host Title()
@@ -116,7 +116,7 @@ namespace Tests
             Assert.DoesNotContain(host.log, l => l.StartsWith("[url]"));
 
             host.Run("wait 1");
-            Assert.Contains("[url] market://details?id=com.valvanex.kidmath.coins", host.log);
+            Assert.Contains("[url] market://details?id=com.example.coins", host.log);
             Assert.DoesNotContain("Canvas", host.Show("UIBlock (singleton)"));
         }
 
