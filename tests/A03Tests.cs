@@ -77,7 +77,7 @@ namespace Tests
         public void A03_02_TappingTheSevenShapesAmongTheFiresThenSortingThemMarksSlot1()
         {
             var host = Play.Start("ActivityPlay", "A03_02");
-            string Shape() => Regex.Match(Show(host, "Phase_1/Control"), @"(donut|jelly|star) @").Groups[1].Value;
+            string Shape(string under = "Phase_1/Control") => Regex.Match(Show(host, under), @"(donut|jelly|star) @").Groups[1].Value;
 
             WaitFor(host, () => Show(host, "Phase_1/Control").Contains("fire"));
             host.Run("wait 1");
@@ -93,7 +93,7 @@ namespace Tests
                 if (i == 6)
                 {
                     // A shape caught into the box counts once: tapping it there does nothing.
-                    host.Run("tap Phase_1/Box_fBone/Items/" + Regex.Match(host.Show("Phase_1/Box_fBone/Items"), @"(donut|jelly|star) @").Groups[1].Value);
+                    host.Run("tap Phase_1/Box_fBone/Items/" + Shape("Phase_1/Box_fBone/Items"));
                     host.Run("wait 8");
                     Assert.DoesNotContain("object_", Show(host, "Phase_2/Control"));
                 }
