@@ -71,11 +71,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ADropdownRebuiltWithNewItemsShowsOnlyTheNewRows()
+        public void ADropdownRebuiltWithNewItemsShowsOnlyTheNewRowsAndPicksFromThem()
         {
             var host = Play.Start("Level");
             host.Run("wait 1");
-            host.Run("tap Week1");
+            host.Run("tap Week4");
             host.Run("wait 1");
             host.Find("WeekDropdown").GetComponent<UIDropdown>().SetItemList(new[] { "x", "y" });
             host.Run("tap WeekDropdown/Switch");
@@ -83,6 +83,10 @@ namespace Tests
             Assert.Contains("Item 1", list);
             Assert.DoesNotContain("Item 2", list);
             Assert.DoesNotContain("주차", list);
+
+            // The fourth week was selected; a pick from the shorter list still opens its week.
+            host.Run("tap WeekDropdown/List/Item 1");
+            Assert.Contains("Thumbnail @(310,300) [A01_2]", host.Show("Basic"));
         }
     }
 }

@@ -17,6 +17,7 @@ namespace Tests
         [InlineData("0.9.9", "Old")]
         [InlineData("1.0.0", "Newest")]
         [InlineData("1.0.1", "Newest")]
+        [InlineData("1.0.0.1", "Newest")]
         public void UpdateCheckComparesTheAppVersionWithTheDatabasePartByPart(string version, string state)
         {
             var host = Play.Start("UpdateCheck", version);
@@ -24,11 +25,14 @@ namespace Tests
         }
 
         [Fact]
-        public void UpdateCheckFailsWithNullWhenTheDatabaseHoldsNoVersion()
+        public void UpdateCheckFailsWithNullWhenTheDatabaseHoldsNoVersionAndWithFormatOnALetter()
         {
             var host = Play.Start("UpdateCheck");
             FirebaseDatabase.DefaultInstance.RootReference.Child("app").UpdateChildrenAsync(new Dictionary<string, object> { ["version"] = null });
             Assert.Contains("update check failed: null", host.Run("tap Check"));
+
+            host = Play.Start("UpdateCheck", "1.0.x");
+            Assert.Contains("update check failed: format", host.Run("tap Check"));
         }
 
         [Fact]

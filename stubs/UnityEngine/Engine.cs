@@ -588,6 +588,11 @@ namespace UnityEngine
             invokes.Add((owner, method, time + delay));
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.method == method);
+        }
+
         #endregion
 
         #region scenes

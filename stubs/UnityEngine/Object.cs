@@ -183,6 +183,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class YieldInstruction { }

@@ -145,6 +145,8 @@ namespace Com.ValvaNex.MSUI
 
         public void SetInteractable(bool interactable)
         {
+            // A pending press-delay unlock would override the state set here.
+            CancelInvoke("OnInteractEnd");
             this.interactable = interactable;
 
             if(targetImage)
@@ -191,8 +193,8 @@ namespace Com.ValvaNex.MSUI
                 MSSFXAudioSource.instance.Play(audioClip, audioVolume);
 
                 // A positive interactableDelay locks this button until OnInteractEnd runs; zero or
-                // negative leaves it usable at once.
-                if (0.0f < interactableDelay)
+                // negative leaves it usable at once, and a button that onTrigger disabled stays so.
+                if (0.0f < interactableDelay && interactable)
                 {
                     interactable = false;
                     // Invoke looks the method up by name, so renaming OnInteractEnd silently stops
@@ -225,7 +227,7 @@ namespace Com.ValvaNex.MSUI
 
                 MSSFXAudioSource.instance.Play(audioClip, audioVolume);
 
-                if (0.0f < interactableDelay)
+                if (0.0f < interactableDelay && interactable)
                 {
                     interactable = false;
                     Invoke("OnInteractEnd", interactableDelay);

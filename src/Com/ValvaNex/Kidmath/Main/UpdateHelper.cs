@@ -77,12 +77,18 @@ namespace Com.ValvaNex.Kidmath.Main
                         string[] currentVersion = Application.version.Split('.');
                         string[] newestVersion = snapshot.Value.ToString().Split('.');
 
-                        // Loops over the current version's part count; a remote version with fewer
-                        // parts throws, and any non-numeric part makes int.Parse throw.
+                        // Loops over the current version's part count; a part the remote version
+                        // lacks counts as 0, and a non-numeric part fails the check.
                         for (int i = 0; i < currentVersion.Length; i++)
                         {
-                            int a = int.Parse(currentVersion[i]);
-                            int b = int.Parse(newestVersion[i]);
+                            int a, b = 0;
+                            if (!int.TryParse(currentVersion[i], out a) || (i < newestVersion.Length && !int.TryParse(newestVersion[i], out b)))
+                            {
+                                if (onInitFailed != null)
+                                    onInitFailed("format");
+                                _inited = true;
+                                return;
+                            }
 
                             if (a < b)
                             {

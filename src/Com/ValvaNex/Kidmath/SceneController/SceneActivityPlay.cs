@@ -76,7 +76,8 @@ namespace Com.ValvaNex.Kidmath.SceneController
         }
         void Update()
         {
-            if (Input.GetKeyUp(KeyCode.Escape))
+            // Ignored while input is locked, as during the transitions and an exit already under way.
+            if (Input.GetKeyUp(KeyCode.Escape) && MSUISystem.interactable)
             {
                 Finish();
             }

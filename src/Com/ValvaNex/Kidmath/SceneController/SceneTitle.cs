@@ -54,12 +54,13 @@ namespace Com.ValvaNex.Kidmath.SceneController
             {
                 yield return www;
 
-                // The new version is saved even when the download fails, so a later offline launch
-                // may find nothing cached.
+                // A failed download lists no apps and keeps the stored version, so a later offline
+                // launch still finds the last cached copy.
+                if (www.assetBundle == null) yield break;
+
                 int nextCachingVersion = cachingVersion;
                 PlayerPrefs.SetInt("more_info_caching_version", nextCachingVersion);
 
-                // assetBundle is null when the download fails, and the next line would then throw.
                 bundle = www.assetBundle;
                 var request = bundle.LoadAssetAsync<GameObject>("More.prefab");
                 yield return request;

@@ -162,6 +162,8 @@ namespace Com.ValvaNex.Kidmath.UI {
 				}
 				System.Array.Clear(items, 0, items.Length);
 			}
+			// The old selection may lie beyond the new list, so nothing is selected until SelectItem.
+			_selectedItemIndex = -1;
 
 			items = new UIDropdownItem[values.Length];
 			int i = 0;
