@@ -34,6 +34,8 @@ namespace Tests
             Assert.Contains("CheckBtn @(1170,80) <idle_on>", host.Show("CollectUI"));
 
             Assert.Contains("[sound] right", host.Run("tap CollectUI/CheckBtn"));
+            // A second press during the reward pause counts nothing more.
+            host.Run("tap CollectUI/CheckBtn");
             host.Run("wait 3");
             Assert.Contains("Toggle (1) @(55,685) [on]", host.Show("CorrectQuizGroup"));
         }

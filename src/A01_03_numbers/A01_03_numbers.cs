@@ -641,8 +641,8 @@ namespace A01_03_numbers
 
         private void CheckTargetCount(int iCount)
         {
-            // The check is ignored with an empty tray or while animations are running.
-            if (m_iUICount == 0 || m_bMoveFish || m_iLineState != 0)
+            // The check is ignored with an empty tray, while animations are running or outside play.
+            if (m_iUICount == 0 || m_bMoveFish || m_iLineState != 0 || m_eStep != Step.PLAY)
                 return;
 
             m_objUI.transform.Find("CollectUI/NumberText").gameObject.SetActive(true);
