@@ -132,9 +132,9 @@ namespace A03_03_size
 
         public void ClickObject(int i)
         {
-            // Taps are ignored while a move is running, which keeps overlapping MoveAction
-            // coroutines from double-counting a catch.
-            if(m_bP1MoveAction)
+            // Taps are ignored while a move or the intro is running, or while the row rises after a
+            // catch, which keeps a catch from being counted twice.
+            if(m_bP1MoveAction || m_bP1QuizState != 0)
                 return;
 
             // The current column is kept so the next P1SetQuiz can leave it out as a target.
@@ -152,6 +152,7 @@ namespace A03_03_size
             yield return new WaitForSeconds(1.5f);
             
             m_bStop = false;
+            m_bP1MoveAction = false;
             P1SetQuiz();
         }
 
@@ -278,8 +279,9 @@ namespace A03_03_size
             m_TrP1Balloon.localPosition = new Vector3(0 , 1000, 0); 
             m_TrP1Btn.localPosition = new Vector3(0, -700, 0);
 
-            // Scrolling stays frozen until P1IntroAction has lowered the balloon.
+            // Scrolling and taps stay frozen until P1IntroAction has lowered the balloon.
             m_bStop = true;
+            m_bP1MoveAction = true;
 
             // Every round has two big birds, two small birds and one random extra, five in all.
             // After the shuffle, this same list decides the catch order in phase 1 and the birds
