@@ -297,7 +297,7 @@ namespace A03_04_table
             }
             else
             {
-                m_objDragLever.transform.DOLocalMoveX(m_TrLever.position.x, 0.5f);
+                m_objDragLever.transform.DOMoveX(m_TrLever.position.x, 0.5f);
                 StartCoroutine(PauseDrag(0.5f));
                 m_objDragLever.transform.localScale = Vector3.one;
                 m_objDragLever = null;
