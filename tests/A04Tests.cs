@@ -1,3 +1,4 @@
+using System.Linq;
 using Example;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,6 +46,22 @@ namespace Tests
             Trace(host, centre, radius, 180, 270, 360, 450);
             host.Run("wait 1.5");
             Assert.EndsWith("[on]", host.Show("Toggle (1)"));
+        }
+
+        [Fact]
+        public void WithDotsOfTypeNoneTheRevealEndsAndLeavesEachDotOnItsOwnPointOfTheZero()
+        {
+            var host = Play.Start("ActivityPlay", "A04_01", "None");
+            host.Run("wait 3");
+            for (int i = 1, count = int.Parse(Board(host)); i <= count; i++)
+            {
+                host.Run($"tap Cookie{i}/Image");
+                host.Run("wait 3.5");
+            }
+            host.Run("wait 8");
+            Assert.DoesNotContain(host.log, l => l.StartsWith("[exception]"));
+            string[] dots = host.Show("ActionObject").Split('\n').Skip(1).Select(l => l.Trim().Split(' ')[1]).ToArray();
+            Assert.True(dots.Distinct().Count() > dots.Length / 2, string.Join(" ", dots));
         }
 
         [Fact]

@@ -8,11 +8,14 @@ using Zero = A04_01_zero.A04_01_zero;
 
 namespace Example
 {
-    /// <summary>A04_01 (zero): eat the hanging cookies until the board shows 0, then trace the 0.</summary>
+    /// <summary>
+    /// A04_01 (zero): eat the hanging cookies until the board shows 0, then trace the 0. The 0's
+    /// numeral type is Draw; `ActivityPlay A04_01 None` (or Show) gives it that type instead.
+    /// </summary>
     public static class A04_01Prefab
     {
         [Prefab("Activities/A04_01")]
-        static GameObject A04_01()
+        static GameObject A04_01(Host host)
         {
             var zero = Build.Activity<Zero>("A04_01", 5, out Transform game);
             var root = zero.gameObject;
@@ -68,7 +71,7 @@ namespace Example
             Build.Object("C", Build.Object("P1", stroke, 0, -150).transform, 0, 150);
             Build.Object("P2", stroke, 0, 150);
             var option = number.Add<NumberOption>();
-            option.m_pNum = new List<eNumberType> { eNumberType.Draw };
+            option.m_pNum = new List<eNumberType> { host.args.Length > 1 ? System.Enum.Parse<eNumberType>(host.args[1]) : eNumberType.Draw };
             option.m_objTarget = new List<GameObject> { Build.Prefab(() => Build.Image("Dot", null, 0, 0, 20, 20, "dot").gameObject) };
             option.m_fGap = new List<float> { 0.05f };
             Build.UI("ActionObject", draw.transform);

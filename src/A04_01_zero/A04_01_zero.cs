@@ -137,8 +137,8 @@ namespace A04_01_zero
         }
 
         /// <summary>
-        /// With bSlow the character glides back; otherwise everything snaps to the start point. A
-        /// completed trace is left untouched.
+        /// With bSlow the character glides back; otherwise it and the Draw markers snap to the start
+        /// point, other markers to their own points. A completed trace is left untouched.
         /// </summary>
         public void ResetDrag(bool bSlow = false)
         {
@@ -157,7 +157,7 @@ namespace A04_01_zero
                 m_iCurDetailPoint = 0;
                 for (int i = 0; i < m_pActionObject.Count; i++)
                 {
-                    MoveActionIndex(i, 0);
+                    MoveActionIndex(i, m_pNumberOption.m_pNum[m_iClearCount] == eNumberType.Draw ? 0 : m_pActionIndex[i]);
                 }
                 MoveChar();
             }
@@ -951,7 +951,12 @@ namespace A04_01_zero
 
                 for (int i = iBeforeIndex; i < iCurIndex; i++)
                 {
-                    MoveActionIndex(i);
+                    // Draw has a marker on every point; the other types only on the points in
+                    // m_pActionIndex.
+                    if (m_pNumberOption.m_pNum[m_iClearCount] == eNumberType.Draw)
+                        MoveActionIndex(i);
+                    else if (m_pActionIndex.Contains(i))
+                        MoveActionIndex(m_pActionIndex.IndexOf(i), i);
                 }
 
                 fBeforeTime = Time.time;
