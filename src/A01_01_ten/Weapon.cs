@@ -203,7 +203,8 @@ namespace A01_01_ten
 
     private void CheckEnemy()
     {
-      Vector3 direction = GetDirectionToMousePos();
+      // Along the barrel, whose turn Rotate keeps within the aim range.
+      Vector3 direction = GetEndPosition() - _transform.position;
       RaycastHit2D hit = GetHitEnemy(direction.normalized);
       if (hit.collider != null)
       {
