@@ -110,8 +110,16 @@ namespace A01_01_ten
 
     public void SetWeaponDisabled()
     {
-      // Disabling the component stops Update, so the _usable branch does not hide the line here.
+      // Disabling the component stops Update, whose _usable branch would hide the line and the
+      // lock-on marker, so they are hidden and the locked whale is returned here.
       enabled = false;
+      _line.gameObject.SetActive(false);
+      _lockOnObject.SetActive(false);
+      if (_hitWhale != null)
+      {
+        ChangeParent(_hitWhale.transform, _whalesParent);
+        _hitWhale = null;
+      }
       _firstMouseClick = false;
       _mousePos = Vector2.zero;
       _animation.state.SetAnimation(0, "idle_black", false);
