@@ -8,14 +8,14 @@ public class RotateObject : MonoBehaviour
 
 	void Update () 
 	{
-		// bLeft chooses whether m_fSpeed is added or subtracted as the z angle each frame.
+		// bLeft chooses the direction about z; m_fSpeed is in degrees a second.
 		if (bLeft)
 		{
-			gameObject.transform.Rotate( 0, 0, Time.deltaTime + m_fSpeed );
+			gameObject.transform.Rotate( 0, 0, Time.deltaTime * m_fSpeed );
 		}
 		else
 		{
-			gameObject.transform.Rotate( 0, 0, Time.deltaTime - m_fSpeed);
+			gameObject.transform.Rotate( 0, 0, Time.deltaTime * -m_fSpeed);
 		}
 	}
 }

@@ -155,8 +155,9 @@ namespace Tests
         public void RotateObjectTurnsAboutZ()
         {
             var host = Play.Start("Controls");
-            host.Run("wait 0.1");
-            Assert.InRange(GameObject.Find("Rotator").transform.eulerAngles.z, 3f, 90f);
+            host.Run("wait 1");
+            // m_fSpeed (3) degrees a second, whatever the frame rate.
+            Assert.Equal(3f, GameObject.Find("Rotator").transform.eulerAngles.z, 1);
         }
     }
 }
