@@ -61,7 +61,7 @@ public class UtillitySupport : MonoBehaviour {
                 }
             }
 
-            yield return null;
+            yield return waitTime;
         }
 
         animation.timeScale = 1;
