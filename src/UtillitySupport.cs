@@ -134,10 +134,10 @@ public class UtillitySupport : MonoBehaviour {
     private IEnumerator MoveLocalTransform_Coroutine(Transform tr, Transform followTr, float time)
     {
         float nowMoveTime = 0f;
-        while (nowMoveTime >= 1)
+        while (nowMoveTime < 1)
         {
-            nowMoveTime += Time.deltaTime;
-            Vector3.Lerp(tr.localPosition, followTr.localPosition, nowMoveTime);
+            nowMoveTime += Time.deltaTime / time;
+            tr.localPosition = Vector3.Lerp(tr.localPosition, followTr.localPosition, nowMoveTime);
             yield return null;
         }
     }
