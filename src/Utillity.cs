@@ -336,6 +336,14 @@ public static class Utillity
             linkTrs[i + 1].localPosition = benchmarks[i];
         }
 
+        // The start points stay in use, so that no pass below gets them, until the move ends.
+        for (int i = 0; i < linkTrs.Length; i++)
+        {
+            Transform linkTr = linkTrs[i];
+            _usableTransforms[linkTr] = false;
+            ExecuteActionWithDelay(time, () => _usableTransforms[linkTr] = true);
+        }
+
         while (curveCount != 0)
         {
             Transform[] newMovableTranforms = null;
@@ -374,7 +382,7 @@ public static class Utillity
 
     /// <summary>
     /// Reuses free pooled Transforms and creates new empty GameObjects only when there are not
-    /// enough. May return more than count.
+    /// enough. Returns exactly count.
     /// </summary>
     private static Transform[] GetMovableTransform(int count)
     {
@@ -382,7 +390,7 @@ public static class Utillity
         ClearDictionary(_usableTransforms);
         foreach (Transform key in _usableTransforms.Keys)
         {
-            if (_usableTransforms[key])
+            if (_usableTransforms[key] && transforms.Count < count)
             {
                 transforms.Add(key);
             }
