@@ -360,7 +360,7 @@ public static class Utillity
             {
                 Transform nowTr = newMovableTranforms[i];
                 nowTr.localPosition = linkTrs[i].localPosition;
-                UtillitySupport.instance.MoveLocalTransform(nowTr, linkTrs[i], time);
+                UtillitySupport.instance.MoveLocalTransform(nowTr, linkTrs[i + 1], time);
 
                 _usableTransforms[nowTr] = false;
                 // After the move time has passed, the helper is marked free again. The dictionary
