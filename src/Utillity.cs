@@ -362,7 +362,7 @@ public static class Utillity
                 nowTr.localPosition = linkTrs[i].localPosition;
                 UtillitySupport.instance.MoveLocalTransform(nowTr, linkTrs[i + 1], time);
 
-                _usableTransforms[nowTr] = false;
+                if (nowTr != trans) _usableTransforms[nowTr] = false;
                 // After the move time has passed, the helper is marked free again. The dictionary
                 // is cleared of destroyed entries first.
                 ExecuteActionWithDelay(time, () =>
