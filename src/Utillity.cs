@@ -411,7 +411,7 @@ public static class Utillity
     /// null. Keys are collected first because a dictionary cannot be modified while it is being
     /// enumerated.
     /// </summary>
-    private static void ClearDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
+    private static void ClearDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary) where TKey : UnityEngine.Object
     {
         List<TKey> keyList = new List<TKey>();
         foreach (TKey key in dictionary.Keys)
