@@ -182,7 +182,7 @@ public static class Utillity
     {
         if (_shakeSequences.ContainsKey(trans))
         {
-            if (_shakeSequences[trans].IsPlaying())
+            if (_shakeSequences[trans].IsActive())
             {
                 _shakeSequences[trans].Kill(false);
             }

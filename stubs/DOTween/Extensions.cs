@@ -1,6 +1,7 @@
 // Stand-in for DOTween's extension methods (DG.Tweening): the settings (ease, delay, loops,
-// OnComplete, sequence building), the controls (Kill, IsPlaying) and the shortcuts that tween a
-// Transform, RectTransform, CanvasGroup, Graphic or ScrollRect from its value when the tween starts.
+// OnComplete, sequence building), the controls (Kill, IsPlaying, IsActive) and the shortcuts that
+// tween a Transform, RectTransform, CanvasGroup, Graphic or ScrollRect from its value when the tween
+// starts.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -71,6 +72,9 @@ namespace DG.Tweening
 
         /// <summary>True while the tween is alive, not paused and not complete (its delay counts as playing).</summary>
         public static bool IsPlaying(this Tween t) => t.active && t.playing && !t.complete;
+
+        /// <summary>True until the tween is killed, paused or not.</summary>
+        public static bool IsActive(this Tween t) => t != null && t.active;
     }
 
     public static class ShortcutExtensions
