@@ -190,7 +190,7 @@ public static class Utillity
             // The Transform is removed from the dictionary so that a later StartShake builds a
             // fresh sequence.
             _shakeSequences.Remove(trans);
-            trans.rotation = Quaternion.Euler(Vector3.zero);
+            trans.localRotation = Quaternion.Euler(Vector3.zero);
         }
     }
     #endregion
