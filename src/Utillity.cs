@@ -134,6 +134,7 @@ public static class Utillity
             }
             else
             {
+                AniName = pSkeletonGraphic.skeleton.Data.Animations.Items[0].name;
                 bLoop = false;
             }
         }
