@@ -134,6 +134,7 @@ public static class Utillity
             }
             else
             {
+                AniName = pSkeletonGraphic.skeleton.Data.Animations.Items[0].name;
                 bLoop = false;
             }
         }
@@ -182,7 +183,7 @@ public static class Utillity
     {
         if (_shakeSequences.ContainsKey(trans))
         {
-            if (_shakeSequences[trans].IsPlaying())
+            if (_shakeSequences[trans].IsActive())
             {
                 _shakeSequences[trans].Kill(false);
             }
@@ -190,7 +191,7 @@ public static class Utillity
             // The Transform is removed from the dictionary so that a later StartShake builds a
             // fresh sequence.
             _shakeSequences.Remove(trans);
-            trans.rotation = Quaternion.Euler(Vector3.zero);
+            trans.localRotation = Quaternion.Euler(Vector3.zero);
         }
     }
     #endregion
@@ -336,6 +337,14 @@ public static class Utillity
             linkTrs[i + 1].localPosition = benchmarks[i];
         }
 
+        // The start points stay in use, so that no pass below gets them, until the move ends.
+        for (int i = 0; i < linkTrs.Length; i++)
+        {
+            Transform linkTr = linkTrs[i];
+            _usableTransforms[linkTr] = false;
+            ExecuteActionWithDelay(time, () => _usableTransforms[linkTr] = true);
+        }
+
         while (curveCount != 0)
         {
             Transform[] newMovableTranforms = null;
@@ -352,9 +361,9 @@ public static class Utillity
             {
                 Transform nowTr = newMovableTranforms[i];
                 nowTr.localPosition = linkTrs[i].localPosition;
-                UtillitySupport.instance.MoveLocalTransform(nowTr, linkTrs[i], time);
+                UtillitySupport.instance.MoveLocalTransform(nowTr, linkTrs[i + 1], time);
 
-                _usableTransforms[nowTr] = false;
+                if (nowTr != trans) _usableTransforms[nowTr] = false;
                 // After the move time has passed, the helper is marked free again. The dictionary
                 // is cleared of destroyed entries first.
                 ExecuteActionWithDelay(time, () =>
@@ -374,7 +383,7 @@ public static class Utillity
 
     /// <summary>
     /// Reuses free pooled Transforms and creates new empty GameObjects only when there are not
-    /// enough. May return more than count.
+    /// enough. Returns exactly count.
     /// </summary>
     private static Transform[] GetMovableTransform(int count)
     {
@@ -382,7 +391,7 @@ public static class Utillity
         ClearDictionary(_usableTransforms);
         foreach (Transform key in _usableTransforms.Keys)
         {
-            if (_usableTransforms[key])
+            if (_usableTransforms[key] && transforms.Count < count)
             {
                 transforms.Add(key);
             }
@@ -403,7 +412,7 @@ public static class Utillity
     /// null. Keys are collected first because a dictionary cannot be modified while it is being
     /// enumerated.
     /// </summary>
-    private static void ClearDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
+    private static void ClearDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary) where TKey : UnityEngine.Object
     {
         List<TKey> keyList = new List<TKey>();
         foreach (TKey key in dictionary.Keys)
