@@ -275,6 +275,8 @@ public static class Utillity
         {
             UtillitySupport.instance.StopCoroutine(_reverseAnimations[animation]);
             _reverseAnimations.Remove(animation);
+            // The reverse play froze the skeleton's own playback; a stop gives it back.
+            animation.timeScale = 1;
         }
     }
 
