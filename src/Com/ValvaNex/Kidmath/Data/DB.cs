@@ -14,8 +14,7 @@ namespace Com.ValvaNex.Kidmath.Data
 
         public static int GetPlayerCount()
         {
-            int count = PlayerPrefs.GetInt(KEY_PLAYER_COUNT, 0);
-            return count;
+            return PlayerPrefs.GetInt(KEY_PLAYER_COUNT, 0);
         }
 
         private static void SetPlayerCount(int count)

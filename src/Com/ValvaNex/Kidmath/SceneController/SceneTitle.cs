@@ -58,8 +58,7 @@ namespace Com.ValvaNex.Kidmath.SceneController
                 // launch still finds the last cached copy.
                 if (www.assetBundle == null) yield break;
 
-                int nextCachingVersion = cachingVersion;
-                PlayerPrefs.SetInt("more_info_caching_version", nextCachingVersion);
+                PlayerPrefs.SetInt("more_info_caching_version", cachingVersion);
 
                 bundle = www.assetBundle;
                 var request = bundle.LoadAssetAsync<GameObject>("More.prefab");
