@@ -5,7 +5,7 @@ public static class RectTransform4U
     /// <summary>
     /// Returns null when the object has no RectTransform.
     /// </summary>
-    public static RectTransform GetRectTansform(this GameObject target)
+    public static RectTransform GetRectTransform(this GameObject target)
     {
         return target.GetComponent<RectTransform>();
     }

@@ -36,7 +36,7 @@ namespace A01_02_counting {
 
         //init quiz
         quizNum = 1;
-        fishGroupStartPositionX = fishGroup.gameObject.GetRectTansform().anchoredPosition.x;
+        fishGroupStartPositionX = fishGroup.gameObject.GetRectTransform().anchoredPosition.x;
 
         //random quiz
         answerList = new List<int>();
@@ -107,7 +107,7 @@ namespace A01_02_counting {
         // Every fish in the list starts the appear animation, but Show only activated `answer` of
         // them. Inactive fish just keep their state.
         fishGroup.PlayAnimation(fishGroup.GetCount(), "fish_appear", true);
-        fishGroup.gameObject.GetRectTansform().DOAnchorPosX(-50f, appearTime);
+        fishGroup.gameObject.GetRectTransform().DOAnchorPosX(-50f, appearTime);
 
         yield return new WaitForSeconds(appearTime);
         if (wall == null) yield break;
@@ -152,7 +152,7 @@ namespace A01_02_counting {
                 if (wall == null) yield break;
 
                 shark.GetSkeletonAnimation().PlayAnimation("shark_shock");
-                shark.GetRectTansform().DOLocalMoveX(0f, 1.2f);
+                shark.GetRectTransform().DOLocalMoveX(0f, 1.2f);
                 numButtonGroup.PlayAnimation(answer, "seashell_close", false);
                 sfxClose.Play();
                 yield return new WaitForSeconds(0.3f);
@@ -234,7 +234,7 @@ namespace A01_02_counting {
         fishGroup.Hide();
         // A zero-length tween snaps the group back to its start x. It undoes the move to -50 made
         // during the question.
-        fishGroup.gameObject.GetRectTansform().DOAnchorPosX(fishGroupStartPositionX, 0f);
+        fishGroup.gameObject.GetRectTransform().DOAnchorPosX(fishGroupStartPositionX, 0f);
 
         //idle
         wall.GetSkeletonAnimation().PlayAnimation("sleep", true);
