@@ -349,19 +349,19 @@ public static class Utillity
 
         while (curveCount != 0)
         {
-            Transform[] newMovableTranforms = null;
+            Transform[] newMovableTransforms = null;
             if (curveCount == 1)
             {
-                newMovableTranforms = new Transform[] { trans };
+                newMovableTransforms = new Transform[] { trans };
             }
             else
             {
-                newMovableTranforms = GetMovableTransform(curveCount);
+                newMovableTransforms = GetMovableTransform(curveCount);
             }
 
-            for (int i = 0; i < newMovableTranforms.Length; i++)
+            for (int i = 0; i < newMovableTransforms.Length; i++)
             {
-                Transform nowTr = newMovableTranforms[i];
+                Transform nowTr = newMovableTransforms[i];
                 nowTr.localPosition = linkTrs[i].localPosition;
                 UtillitySupport.instance.MoveLocalTransform(nowTr, linkTrs[i + 1], time);
 
@@ -379,7 +379,7 @@ public static class Utillity
             }
 
             curveCount--;
-            linkTrs = newMovableTranforms;
+            linkTrs = newMovableTransforms;
         }
     }
 

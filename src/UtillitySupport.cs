@@ -148,7 +148,7 @@ public class UtillitySupport : MonoBehaviour {
         {
             if (_instance == null)
             {
-                UtilltySupportInit();
+                UtillitySupportInit();
             }
             return _instance;
         }
@@ -158,7 +158,7 @@ public class UtillitySupport : MonoBehaviour {
     /// Creates the host GameObject and the component together, so _instance is set before any
     /// coroutine starts.
     /// </summary>
-    static void UtilltySupportInit()
+    static void UtillitySupportInit()
     {
         var go = new GameObject();
         go.name = "UtilltySupport";
