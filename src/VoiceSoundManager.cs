@@ -13,20 +13,20 @@ public class VoiceSoundManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                CommonSoundManagerInit();
+                VoiceSoundManagerInit();
             }
             return _instance;
         }
     }
 
-    static void CommonSoundManagerInit()
+    static void VoiceSoundManagerInit()
     {
         // Requires a prefab named VoiceSoundManager in a Resources folder that has this component
         // attached.
-        var m_pCommonSoundManager = (GameObject)GameObject.Instantiate(Resources.Load("VoiceSoundManager"));
-        m_pCommonSoundManager.name = "VoiceSoundManager";
-        GameObject.DontDestroyOnLoad(m_pCommonSoundManager);
-        _instance = m_pCommonSoundManager.GetComponent<VoiceSoundManager>();
+        var pVoiceSoundManager = (GameObject)GameObject.Instantiate(Resources.Load("VoiceSoundManager"));
+        pVoiceSoundManager.name = "VoiceSoundManager";
+        GameObject.DontDestroyOnLoad(pVoiceSoundManager);
+        _instance = pVoiceSoundManager.GetComponent<VoiceSoundManager>();
     }
     #endregion
     public void Set()
