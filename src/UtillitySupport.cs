@@ -177,17 +177,17 @@ public class UtillitySupport : MonoBehaviour {
     {
         for (int a = 0; a < Utillity.m_pDragObjectList.Count; a++)
         {
-            DragObject m_pDrag;
-            m_pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
-            if (m_pDrag != null) { m_pDrag.m_bEnable = false; }
+            DragObject pDrag;
+            pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
+            if (pDrag != null) { pDrag.m_bEnable = false; }
         }
 
         yield return new WaitForSeconds(fTime);
         for (int a = 0; a < Utillity.m_pDragObjectList.Count; a++)
         {
-            DragObject m_pDrag;
-            m_pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
-            if (m_pDrag != null) { m_pDrag.m_bEnable = true; }
+            DragObject pDrag;
+            pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
+            if (pDrag != null) { pDrag.m_bEnable = true; }
         }
     }
     #endregion
