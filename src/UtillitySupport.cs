@@ -27,8 +27,7 @@ public class UtillitySupport : MonoBehaviour {
 
     public Coroutine PlayReverseAnimation_Spine(SkeletonGraphic animation, string animationName, bool loop, float frameSpeed, Action completeAction = null)
     {
-        Coroutine reverseAnim = StartCoroutine(PlayReverseAnimation_Spine_Coroutine(animation, animationName, loop, frameSpeed, completeAction));
-        return reverseAnim;
+        return StartCoroutine(PlayReverseAnimation_Spine_Coroutine(animation, animationName, loop, frameSpeed, completeAction));
     }
 
     IEnumerator PlayReverseAnimation_Spine_Coroutine(SkeletonGraphic animation, string animationName, bool loop, float frameSpeed, Action completeAction = null)
