@@ -27,8 +27,7 @@ public class UtillitySupport : MonoBehaviour {
 
     public Coroutine PlayReverseAnimation_Spine(SkeletonGraphic animation, string animationName, bool loop, float frameSpeed, Action completeAction = null)
     {
-        Coroutine reverseAnim = StartCoroutine(PlayReverseAnimation_Spine_Coroutine(animation, animationName, loop, frameSpeed, completeAction));
-        return reverseAnim;
+        return StartCoroutine(PlayReverseAnimation_Spine_Coroutine(animation, animationName, loop, frameSpeed, completeAction));
     }
 
     IEnumerator PlayReverseAnimation_Spine_Coroutine(SkeletonGraphic animation, string animationName, bool loop, float frameSpeed, Action completeAction = null)
@@ -148,7 +147,7 @@ public class UtillitySupport : MonoBehaviour {
         {
             if (_instance == null)
             {
-                UtilltySupportInit();
+                UtillitySupportInit();
             }
             return _instance;
         }
@@ -158,7 +157,7 @@ public class UtillitySupport : MonoBehaviour {
     /// Creates the host GameObject and the component together, so _instance is set before any
     /// coroutine starts.
     /// </summary>
-    static void UtilltySupportInit()
+    static void UtillitySupportInit()
     {
         var go = new GameObject();
         go.name = "UtilltySupport";
@@ -177,17 +176,17 @@ public class UtillitySupport : MonoBehaviour {
     {
         for (int a = 0; a < Utillity.m_pDragObjectList.Count; a++)
         {
-            DragObject m_pDrag;
-            m_pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
-            if (m_pDrag != null) { m_pDrag.m_bEnable = false; }
+            DragObject pDrag;
+            pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
+            if (pDrag != null) { pDrag.m_bEnable = false; }
         }
 
         yield return new WaitForSeconds(fTime);
         for (int a = 0; a < Utillity.m_pDragObjectList.Count; a++)
         {
-            DragObject m_pDrag;
-            m_pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
-            if (m_pDrag != null) { m_pDrag.m_bEnable = true; }
+            DragObject pDrag;
+            pDrag = Utillity.m_pDragObjectList[a].GetComponent<DragObject>();
+            if (pDrag != null) { pDrag.m_bEnable = true; }
         }
     }
     #endregion
