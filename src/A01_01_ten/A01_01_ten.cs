@@ -128,7 +128,6 @@ namespace A01_01_ten
     /// </summary>
     private Vector2[] GetWhalePositions(int num)
     {
-      Vector2[] array = new Vector2[num];
       Vector2[][] allValues = {new [] {new Vector2(0f, 0f),},
         new [] {new Vector2(-200, 0), new Vector2(200, 0),},
         new [] {new Vector2(0, 200), new Vector2(-300, -70), new Vector2(300, -70),},
@@ -140,9 +139,7 @@ namespace A01_01_ten
         new [] {new Vector2(-399, 66), new Vector2(-316, 232), new Vector2(-308, -143), new Vector2(-136, 18), new Vector2(-28, 173), new Vector2(141, -39), new Vector2(281, 216), new Vector2(410, 41), new Vector2(359, -168),},
         new [] {new Vector2(-349, 243), new Vector2(-12, 286), new Vector2(291, 225), new Vector2(-307, 38), new Vector2(402, 67), new Vector2(86, -57), new Vector2(-381, -121), new Vector2(-153, -159), new Vector2(328, -113), new Vector2(-31, 106),}
       };
-      // Replaces the freshly allocated array with the shared table row.
-      array = allValues[num - 1];
-      return array;
+      return allValues[num - 1];
     }
     /// <summary>
     /// Called after each count animation: re-enables shooting unless that hit finished the round.
