@@ -130,11 +130,11 @@ namespace A01_03_numbers
             // only need here is two distinct picks.
             for (int i = 0; i < iShuffleList.Length; i++)
             {
-                int temp = UnityEngine.Random.Range(0, iShuffleList.Length);
+                int iSwapIndex = UnityEngine.Random.Range(0, iShuffleList.Length);
 
                 int n = iShuffleList[i];
-                iShuffleList[i] = iShuffleList[temp];
-                iShuffleList[temp] = n;
+                iShuffleList[i] = iShuffleList[iSwapIndex];
+                iShuffleList[iSwapIndex] = n;
             }
             m_pQuizList.Add(iShuffleList[0]);
 
