@@ -461,12 +461,11 @@ namespace A01_03_numbers
 
                 pSpawnPos.x = 12;
                 m_pTarget.DOMove(pSpawnPos, 1f).OnComplete(() => { // 낚시한 물고기 원위치
-                    MoveObject pMove = pMoveObject;
-                    pMove.enabled = true;
-                    pMove.m_bStop = false;
-                    pMove.GetComponent<BoxCollider>().enabled = true;
-                    pMove.Idle();
-                    pMove.SetPos();
+                    pMoveObject.enabled = true;
+                    pMoveObject.m_bStop = false;
+                    pMoveObject.GetComponent<BoxCollider>().enabled = true;
+                    pMoveObject.Idle();
+                    pMoveObject.SetPos();
                 });
 
                 m_pCharSkeletonGraphic.AnimationState.SetAnimation(0, "wrong", false);
