@@ -366,7 +366,7 @@ namespace A01_04_moreorless
         }
             #endregion
 
-        new void Start()
+        void Start()
         {
 
         }
