@@ -204,7 +204,7 @@ namespace A02_01_3Dshape
                 GameObject obj = m_TrBasePos.GetChild(m_iCurIndex).GetChild(i).gameObject;
                 // The copy keeps the original's name because CheckAniPos matches pieces to slots
                 // by name.
-                GameObject objone = (GameObject)GameObject.Instantiate(obj);
+                GameObject objone = GameObject.Instantiate(obj);
 
                 objone.name = obj.name;
                 objone.transform.SetParent(m_TrControl);
