@@ -78,7 +78,7 @@ namespace A02_01_3Dshape
 
             // Assumes Base has at least 7 children. A figure whose name matches none of the seven
             // leaves its entry at 0, pointing at the first child.
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < (int)eQuiz.MAXCOUNT; i++)
             {
                 if (m_TrBase.GetChild(i).name == "Car")
                 {
@@ -380,15 +380,15 @@ namespace A02_01_3Dshape
 
             // The sound is chosen by quiz order (eQuiz values), not by child index. For example, 0
             // (CAR) and 6 (TRAIN) share one sound.
-            if (m_icorrectNum == 0 || m_icorrectNum == 6)
+            if (m_icorrectNum == (int)eQuiz.CAR || m_icorrectNum == (int)eQuiz.TRAIN)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_TRAIN_CAR);
-            else if (m_icorrectNum == 3 || m_icorrectNum == 4)
+            else if (m_icorrectNum == (int)eQuiz.ROCKET || m_icorrectNum == (int)eQuiz.DOG)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_ROCKET_DOG);
-            else if (m_icorrectNum == 1)
+            else if (m_icorrectNum == (int)eQuiz.HUMAN)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_HUMAN);
-            else if (m_icorrectNum == 2)
+            else if (m_icorrectNum == (int)eQuiz.MISSILE)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_MISSILE);
-            else if (m_icorrectNum == 5)
+            else if (m_icorrectNum == (int)eQuiz.HOURS)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_CLOCK);
 
             m_TrAni.GetChild(m_iCurIndex).gameObject.SetActive(true);
