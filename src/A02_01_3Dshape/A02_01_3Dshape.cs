@@ -439,25 +439,25 @@ namespace A02_01_3Dshape
 
                 string[] pStrChild = (pRect.name).Split('_');
 
-                float fPosX1 = pRect.sizeDelta.x * 0.5f;
-                if (fPosX1 < 100.0f)
+                float fHalfWidth = pRect.sizeDelta.x * 0.5f;
+                if (fHalfWidth < 100.0f)
                 {
-                    fPosX1 = 100.0f;
+                    fHalfWidth = 100.0f;
                 }
-                float fPosX2 = pRect.localPosition.x - fPosX1;
-                float fPosX3 = pRect.localPosition.x + fPosX1;
+                float fLeft = pRect.localPosition.x - fHalfWidth;
+                float fRight = pRect.localPosition.x + fHalfWidth;
 
-                float fPos2 = pRect.sizeDelta.y * 0.5f;
-                if (fPos2 < 100.0f)
+                float fHalfHeight = pRect.sizeDelta.y * 0.5f;
+                if (fHalfHeight < 100.0f)
                 {
-                    fPos2 = 100.0f;
+                    fHalfHeight = 100.0f;
                 }
-                float fPos3 = pRect.localPosition.y - fPos2;
-                float fPos4 = pRect.localPosition.y + fPos2;
+                float fBottom = pRect.localPosition.y - fHalfHeight;
+                float fTop = pRect.localPosition.y + fHalfHeight;
 
-                if (localpos.x > fPosX2 && localpos.x < fPosX3)
+                if (localpos.x > fLeft && localpos.x < fRight)
                 {
-                    if ((localpos.y > fPos3 && localpos.y < fPos4) || localpos2.y > fPos3 && localpos2.y < fPos4)
+                    if ((localpos.y > fBottom && localpos.y < fTop) || localpos2.y > fBottom && localpos2.y < fTop)
                     {
                         // Names with at least three '_' parts whose first two parts are each
                         // longer than one character match on those two parts, so identical shapes
