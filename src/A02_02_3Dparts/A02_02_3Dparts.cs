@@ -16,7 +16,7 @@ namespace A02_02_3Dparts
     {
         /// <summary>
         /// Values double as child indices under Quiz and QuizBoard, so child order in both must
-        /// follow this list; MAXCOUNT is never read.
+        /// follow this list; MAXCOUNT is the number of shapes.
         /// </summary>
         enum eQuiz
         {
@@ -231,7 +231,7 @@ namespace A02_02_3Dparts
 
             // Five matches the shape count: until every shape is answered, pick a random one not
             // yet completed.
-            if (m_icorrectNum < 5)                            
+            if (m_icorrectNum < (int)eQuiz.MAXCOUNT)                            
             {
                 List<int> pList = new List<int> { 0, 1, 2, 3, 4 };
                 Utillity.ShuffleNumber(pList);
@@ -415,7 +415,7 @@ namespace A02_02_3Dparts
             // Two wrong shapes are picked from the four that are not the answer, then mixed with
             // the right one so it can land in any slot.
             List<int> ListShuffle = new List<int>();
-            for (int a = 0; a < 5; a++)
+            for (int a = 0; a < (int)eQuiz.MAXCOUNT; a++)
             {
                 if (a == m_iCurQuizNum)
                     continue;
