@@ -435,8 +435,6 @@ namespace A02_03_3Dfeatures1
 
         public override void StartQuiz()
         {
-            float fTime = m_pMathmon_Animator.GetCurrentAnimatorStateInfo(0).length;
-
             m_pMathmon_SkeletonGraphic.AnimationState.SetAnimation(0, "run", true);
 
             StartCoroutine(StartAction());
