@@ -65,7 +65,6 @@ namespace A02_04_3Dfeatures2
             // enabled take input.
             for (int i = 0; i < Trlist.childCount; i++)
             {
-                GameObject Obj = Trlist.GetChild(i).gameObject;
                 Trlist.GetChild(i).GetComponent<DragObject>().enabled = false;
             }
         }
@@ -253,7 +252,6 @@ namespace A02_04_3Dfeatures2
         // 드래그 끝
         public void EndDrag(GameObject obj, Vector3 pPos)
         {
-            string name = obj.name;
             if (true == Utillity.CheckImagePos(pPos, (RectTransform)m_TrDragCol))
             {
                 // A wrong shape is respawned at its old spot so it stays available. A correct
