@@ -270,10 +270,10 @@ namespace A02_04_3Dfeatures2
                 obj.GetComponent<Animator>().enabled = true;
 
                 m_objDropObject = obj;
-                StartCoroutine(KickAction2());
+                StartCoroutine(KickAction());
 
                 // Input is turned off and the Black overlay shown until the kick finishes, so a
-                // second shape cannot start another KickAction2 over m_objDropObject.
+                // second shape cannot start another KickAction over m_objDropObject.
                 DragObjectControl(false);
 
                 m_pSoundManager.PlayFXSound((int)FXSOUND.BUTTONCLICK1);
@@ -287,10 +287,10 @@ namespace A02_04_3Dfeatures2
         public void CheckClickObject(GameObject obj)
         {
             m_objDropObject = obj;
-            StartCoroutine(KickAction2());
+            StartCoroutine(KickAction());
         }
 
-        private IEnumerator KickAction2()
+        private IEnumerator KickAction()
         {
             // 데려다 놓기 
             m_objDropObject.transform.DOLocalMove(new Vector3(-266.4f, 64.8f, 0f), 0.5f);
