@@ -297,7 +297,7 @@ namespace A03_01_color
 
             for (int i = 0; i < m_pColorList.Count; ++i)
             {
-                GameObject pObj = Instantiate(m_objLoadObject) as GameObject;
+                GameObject pObj = Instantiate(m_objLoadObject);
                 // The colour index is stored in the name after the '_', and EndDrag parses it back
                 // to choose the right drop column. The name must keep the form "object_N".
                 pObj.name = "object_" + (int)m_pColorList[i];
@@ -690,7 +690,7 @@ namespace A03_01_color
             m_pSoundManager.PlayFXSound(5);
             // A copy of the item flies toward the bubble while the real item is hidden. The copy
             // is destroyed after the 0.8 s wait.
-            GameObject pObj = Instantiate(GetCurItem()[m_iCurPos].gameObject) as GameObject;
+            GameObject pObj = Instantiate(GetCurItem()[m_iCurPos].gameObject);
             pObj.name = "ObjFX";
             pObj.transform.SetParent(m_objGame.transform.Find("Phase_1/Fx"));
             pObj.transform.localScale = Vector3.one;
