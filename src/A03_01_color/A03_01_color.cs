@@ -474,7 +474,6 @@ namespace A03_01_color
                 {
                     Color color = Tr.GetChild(i).GetComponent<Image>().color;
                     GameObject pObj = m_objDragObject;
-                    string strIndexNum = pObj.name;
                     // The column under the pointer or the object is shown at 0.5 alpha and the
                     // others at 0.2. The whole set then goes blank for 0.3 s, which makes the
                     // columns blink.
