@@ -593,7 +593,6 @@ namespace A03_02_shape
                     Color pColor = Tr.GetChild(i).GetComponent<Image>().color;
 
                     GameObject obj = m_objDragObject;
-                    string name = obj.name;
                     // The same hit rule as EndDrag is applied, but to every column, so the
                     // highlight does not reveal which column is correct.
                     if (Utillity.CheckImagePos(m_pDragPos, (RectTransform)m_TrDrop[i]) == true || Utillity.CheckImagePos(obj.transform.position, (RectTransform)m_TrDrop[i]) == true)
