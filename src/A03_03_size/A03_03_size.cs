@@ -538,7 +538,6 @@ namespace A03_03_size
                     Color pColor = Tr.GetChild(i).GetComponent<Image>().color;
 
                     GameObject pObj = m_objDragObject;
-                    string pName = pObj.name;
 
                     if (Utillity.CheckImagePos(m_pDragPos, (RectTransform)m_TrDrop[i]) || 
                         Utillity.CheckImagePos(pObj.transform.position, (RectTransform)m_TrDrop[i]))
