@@ -192,7 +192,7 @@ namespace A03_02_shape
                 }
                 else
                 {
-                    objL = m_TrP1objLoad.transform.GetChild(3).gameObject;
+                    objL = m_TrP1objLoad.transform.GetChild((int)eShapeType.fire).gameObject;
                 }
 
                 GameObject obj = Instantiate(objL);
