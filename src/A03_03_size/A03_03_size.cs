@@ -60,7 +60,7 @@ namespace A03_03_size
         bool m_bStop;
         int m_iP1CurPos = 1;
 
-        int m_bP1QuizState = 0; //0 = Spawn , 1 = Get effect, 2= Effect-1
+        int m_iP1QuizState = 0; //0 = Spawn , 1 = Get effect, 2= Effect-1
         int m_iP1TargetIndex = 0;
         int m_iP1Quiz;
         bool m_bP1MoveAction;
@@ -99,16 +99,16 @@ namespace A03_03_size
             // once the row reaches y 0, so the child can steer. State 1 (set by a correct catch)
             // lets it rise to 205 to play the catch effect. State 2 lets it leave the screen at
             // 1000 before the next quiz is set.
-            if (pBtnPos.y >= 0 && m_bP1QuizState == 0)
+            if (pBtnPos.y >= 0 && m_iP1QuizState == 0)
                 m_bStop = true;
-            else if (pBtnPos.y >= 205 && m_bP1QuizState == 1)
+            else if (pBtnPos.y >= 205 && m_iP1QuizState == 1)
             {
-                m_bP1QuizState = 2;
+                m_iP1QuizState = 2;
                 // Setting state 2 before starting the coroutine keeps later frames from starting
                 // the bird effect again while the row is still above 205.
                 StartCoroutine(GetBirdAction(m_TrP1Btn.GetChild(m_iP1TargetIndex).Find("Bird").gameObject, m_iP1TargetIndex));
             }
-            else if (pBtnPos.y >= 1000 && m_bP1QuizState == 2)
+            else if (pBtnPos.y >= 1000 && m_iP1QuizState == 2)
                 P1SetQuiz();
         }
 
@@ -134,7 +134,7 @@ namespace A03_03_size
         {
             // Taps are ignored while a move or the intro is running, or while the row rises after a
             // catch, which keeps a catch from being counted twice.
-            if(m_bP1MoveAction || m_bP1QuizState != 0)
+            if(m_bP1MoveAction || m_iP1QuizState != 0)
                 return;
 
             // The current column is kept so the next P1SetQuiz can leave it out as a target.
@@ -173,7 +173,7 @@ namespace A03_03_size
             {
                 m_pP1MathMon.AnimationState.SetAnimation(0, "get", true);
                 m_iP1Quiz++;    //정답 수
-                m_bP1QuizState = 1; //Get effect
+                m_iP1QuizState = 1; //Get effect
                 m_pSoundManager.PlayFXSound(0);
 
                 yield return new WaitForSeconds(0.5f);
@@ -198,7 +198,7 @@ namespace A03_03_size
             // fade.
             if (m_iP1Quiz >= 5)
             {
-                m_bP1QuizState = 0;
+                m_iP1QuizState = 0;
                 StartCoroutine(P1CompleteAction());
             }
             else
@@ -207,7 +207,7 @@ namespace A03_03_size
                 // at 0.
                 m_TrP1Btn.transform.localPosition = new Vector3(0 , -700, 0);
                 m_bStop = false;
-                m_bP1QuizState = 0;
+                m_iP1QuizState = 0;
                 List<int> iList = new List<int>();
                 iList.Add(0);
                 iList.Add(1);
