@@ -148,10 +148,10 @@ namespace A03_04_table
                 pos.x = 0;
                 obj.transform.localPosition = pos;
 
-                int dd = i;
+                int iIndex = i;
                 Utillity.ChildAction(obj.transform, (Transform target) =>
                 {
-                    if (target.name == "Star_" + plist[LeverList[dd]].ToString())
+                    if (target.name == "Star_" + plist[LeverList[iIndex]].ToString())
                     {
                         target.gameObject.SetActive(true);
                     }
@@ -161,7 +161,7 @@ namespace A03_04_table
                     }
                 });
 
-                m_pLeverData.Add(m_TrLever.GetChild(i), plist[LeverList[dd]]);
+                m_pLeverData.Add(m_TrLever.GetChild(i), plist[LeverList[iIndex]]);
             }
 
             StartCoroutine(PauseDrag(0.5f));
