@@ -561,7 +561,7 @@ namespace A04_01_zero
 
             float fMinDis = 100000;
 
-            int m_iIndex = -1;
+            int iNearestIndex = -1;
 
             for (int i = iStartIndex; i < iEndIndex; i++)
             {
@@ -573,15 +573,15 @@ namespace A04_01_zero
                 if (fDis < fMinDis)
                 {
                     fMinDis = fDis;
-                    m_iIndex = i;
+                    iNearestIndex = i;
                 }
             }
 
             // A nearest index of 0 is ignored along with "none found"; progress only changes at
             // index 1 or above.
-            if (m_iIndex > 0)
+            if (iNearestIndex > 0)
             {
-                m_iCurDetailPoint = m_iIndex;
+                m_iCurDetailPoint = iNearestIndex;
             }
         }
 
