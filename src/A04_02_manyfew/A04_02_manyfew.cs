@@ -6,7 +6,7 @@ using UnityEngine;
 namespace A04_02_manyfew
 {
     /// <summary>
-    /// Stub activity: it finds scene objects at start, but every quiz step and coroutine does
+    /// Unfinished activity: it finds scene objects at start, but every quiz step and coroutine does
     /// nothing yet.
     /// </summary>
     public class A04_02_manyfew : ActivityBase
