@@ -78,7 +78,7 @@ namespace A02_01_3Dshape
 
             // Assumes Base has at least 7 children. A figure whose name matches none of the seven
             // leaves its entry at 0, pointing at the first child.
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < (int)eQuiz.MAXCOUNT; i++)
             {
                 if (m_TrBase.GetChild(i).name == "Car")
                 {
@@ -204,7 +204,7 @@ namespace A02_01_3Dshape
                 GameObject obj = m_TrBasePos.GetChild(m_iCurIndex).GetChild(i).gameObject;
                 // The copy keeps the original's name because CheckAniPos matches pieces to slots
                 // by name.
-                GameObject objone = (GameObject)GameObject.Instantiate(obj);
+                GameObject objone = GameObject.Instantiate(obj);
 
                 objone.name = obj.name;
                 objone.transform.SetParent(m_TrControl);
@@ -380,15 +380,15 @@ namespace A02_01_3Dshape
 
             // The sound is chosen by quiz order (eQuiz values), not by child index. For example, 0
             // (CAR) and 6 (TRAIN) share one sound.
-            if (m_icorrectNum == 0 || m_icorrectNum == 6)
+            if (m_icorrectNum == (int)eQuiz.CAR || m_icorrectNum == (int)eQuiz.TRAIN)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_TRAIN_CAR);
-            else if (m_icorrectNum == 3 || m_icorrectNum == 4)
+            else if (m_icorrectNum == (int)eQuiz.ROCKET || m_icorrectNum == (int)eQuiz.DOG)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_ROCKET_DOG);
-            else if (m_icorrectNum == 1)
+            else if (m_icorrectNum == (int)eQuiz.HUMAN)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_HUMAN);
-            else if (m_icorrectNum == 2)
+            else if (m_icorrectNum == (int)eQuiz.MISSILE)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_MISSILE);
-            else if (m_icorrectNum == 5)
+            else if (m_icorrectNum == (int)eQuiz.HOURS)
                 m_pSoundManager.PlayFXSound((int)SoundManager.eCardFXSoundType.AC1_CLOCK);
 
             m_TrAni.GetChild(m_iCurIndex).gameObject.SetActive(true);
@@ -439,25 +439,25 @@ namespace A02_01_3Dshape
 
                 string[] pStrChild = (pRect.name).Split('_');
 
-                float fPosX1 = pRect.sizeDelta.x * 0.5f;
-                if (fPosX1 < 100.0f)
+                float fHalfWidth = pRect.sizeDelta.x * 0.5f;
+                if (fHalfWidth < 100.0f)
                 {
-                    fPosX1 = 100.0f;
+                    fHalfWidth = 100.0f;
                 }
-                float fPosX2 = pRect.localPosition.x - fPosX1;
-                float fPosX3 = pRect.localPosition.x + fPosX1;
+                float fLeft = pRect.localPosition.x - fHalfWidth;
+                float fRight = pRect.localPosition.x + fHalfWidth;
 
-                float fPos2 = pRect.sizeDelta.y * 0.5f;
-                if (fPos2 < 100.0f)
+                float fHalfHeight = pRect.sizeDelta.y * 0.5f;
+                if (fHalfHeight < 100.0f)
                 {
-                    fPos2 = 100.0f;
+                    fHalfHeight = 100.0f;
                 }
-                float fPos3 = pRect.localPosition.y - fPos2;
-                float fPos4 = pRect.localPosition.y + fPos2;
+                float fBottom = pRect.localPosition.y - fHalfHeight;
+                float fTop = pRect.localPosition.y + fHalfHeight;
 
-                if (localpos.x > fPosX2 && localpos.x < fPosX3)
+                if (localpos.x > fLeft && localpos.x < fRight)
                 {
-                    if ((localpos.y > fPos3 && localpos.y < fPos4) || localpos2.y > fPos3 && localpos2.y < fPos4)
+                    if ((localpos.y > fBottom && localpos.y < fTop) || localpos2.y > fBottom && localpos2.y < fTop)
                     {
                         // Names with at least three '_' parts whose first two parts are each
                         // longer than one character match on those two parts, so identical shapes

@@ -65,7 +65,6 @@ namespace A02_04_3Dfeatures2
             // enabled take input.
             for (int i = 0; i < Trlist.childCount; i++)
             {
-                GameObject Obj = Trlist.GetChild(i).gameObject;
                 Trlist.GetChild(i).GetComponent<DragObject>().enabled = false;
             }
         }
@@ -253,7 +252,6 @@ namespace A02_04_3Dfeatures2
         // 드래그 끝
         public void EndDrag(GameObject obj, Vector3 pPos)
         {
-            string name = obj.name;
             if (true == Utillity.CheckImagePos(pPos, (RectTransform)m_TrDragCol))
             {
                 // A wrong shape is respawned at its old spot so it stays available. A correct
@@ -272,10 +270,10 @@ namespace A02_04_3Dfeatures2
                 obj.GetComponent<Animator>().enabled = true;
 
                 m_objDropObject = obj;
-                StartCoroutine(KickAction2());
+                StartCoroutine(KickAction());
 
                 // Input is turned off and the Black overlay shown until the kick finishes, so a
-                // second shape cannot start another KickAction2 over m_objDropObject.
+                // second shape cannot start another KickAction over m_objDropObject.
                 DragObjectControl(false);
 
                 m_pSoundManager.PlayFXSound((int)FXSOUND.BUTTONCLICK1);
@@ -289,10 +287,10 @@ namespace A02_04_3Dfeatures2
         public void CheckClickObject(GameObject obj)
         {
             m_objDropObject = obj;
-            StartCoroutine(KickAction2());
+            StartCoroutine(KickAction());
         }
 
-        private IEnumerator KickAction2()
+        private IEnumerator KickAction()
         {
             // 데려다 놓기 
             m_objDropObject.transform.DOLocalMove(new Vector3(-266.4f, 64.8f, 0f), 0.5f);
